@@ -1,0 +1,8 @@
+using UnityEngine;
+
+public class BottomButtonSettings : MonoBehaviour
+{
+    [SerializeField]
+    private GameObject settings;
+    public GameObject Settings => settings;
+}

@@ -1,0 +1,96 @@
+using UnityEngine;
+using Belmera.Game.LevelObject;
+using Belmera.Game.TaskManagement;
+using Belmera.Utils.Singleton;
+using Belmera.Common.Events;
+using Belmera.Game.LevelObject.Components.Runner;
+
+public class HelicopterComponent : MonoBehaviour
+{
+    [SerializeField] private Task collectVictimTask;
+    private string DesantPointTag = "LandingPoint";
+    private Transform desantPoint;
+    private GameObject victimPrefab;
+    private LevelObject levelObject;
+
+    void OnEnable()
+    {
+        desantPoint = GameObject.FindGameObjectWithTag(DesantPointTag).transform;
+        levelObject = GetComponent<LevelObject>();
+
+        SceneSingleton<EventManager>.Instance
+            .AddEventListener<TaskInQueueEvent>(OnTaskEvent);
+        SceneSingleton<EventManager>.Instance
+            .AddEventListener<LevelObjectEvent>(OnLevelObjectEvent);
+        SceneSingleton<EventManager>.Instance
+            .AddEventListener<RunnerComponentEvent>(OnRunnerComponentEvent);
+    }
+
+    private void OnLevelObjectEvent(LevelObjectEvent levelObjectEvent)
+    {
+        if (levelObjectEvent.EventSubtype == LevelObjectEventType.STATE_CHANGED)
+        {
+            if (levelObjectEvent.Target != levelObject)
+            {
+                return;
+            }
+
+            if (levelObject.CurrentStateName == "AtBase")
+            {
+                DropOff();
+            }
+        }
+    }
+
+    private void OnRunnerComponentEvent(RunnerComponentEvent obj)
+    {
+    }
+
+    void OnDisable()
+    {
+        SceneSingleton<EventManager>.Instance?
+            .RemoveEventListener<TaskInQueueEvent>(OnTaskEvent);
+        SceneSingleton<EventManager>.Instance?
+            .RemoveEventListener<RunnerComponentEvent>(OnRunnerComponentEvent);
+        SceneSingleton<EventManager>.Instance?
+            .RemoveEventListener<LevelObjectEvent>(OnLevelObjectEvent);
+    }
+
+    private void OnTaskEvent(TaskInQueueEvent taskInQueueEvent)
+    {
+        if (taskInQueueEvent.EventSubtype == TaskManagerEventType.COMPLETED_TASK)
+        {
+            if (taskInQueueEvent.Target.Task == collectVictimTask)
+            {
+                PickUp(taskInQueueEvent.Target);
+            }
+        }
+    }
+
+    private void PickUp(TaskInQueue obj)
+    {
+        Debug.Log("PickUp");
+
+        if (!obj.Target.gameObject.name.Contains("Observation") &&
+            !obj.Target.gameObject.name.Contains("Seismological"))
+        {
+            victimPrefab = obj.Target.gameObject;
+        }
+    }
+
+    private void DropOff()
+    {
+        Debug.Log("DropOff");
+
+        if (victimPrefab == null) return;
+
+        if (!victimPrefab.name.Contains("Observation") &&
+            !victimPrefab.name.Contains("Seismological"))
+        {
+            victimPrefab.transform.position = desantPoint.position;
+            victimPrefab.GetComponent<LevelObject>().CurrentStateName = "RunToBase";
+        }
+
+        victimPrefab = null;
+    }
+}

@@ -1,0 +1,11 @@
+using Belmera.Common.Events;
+
+namespace Level.Bonuses
+{
+    public enum BonusButtonEventType
+    {
+        BonusActivated,
+        BonusReady,
+        BonusDeactivated
+    }
+}

@@ -1,0 +1,9 @@
+using Belmera.Common.Events;
+
+namespace Level.Dialogs
+{
+    public enum DialogEventType
+    {
+        Show, Hide
+    }
+}

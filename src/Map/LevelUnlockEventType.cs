@@ -1,0 +1,9 @@
+using Belmera.Common.Events;
+
+namespace Map
+{
+    public enum LevelUnlockEventType
+    {
+        Unlocked
+    }
+}

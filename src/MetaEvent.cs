@@ -1,0 +1,11 @@
+using UnityEngine;
+using Belmera.Common.Events;
+
+public class MetaEvent : BaseEvent<MetaEventType, GameObject>
+{
+    public MetaEvent(MetaEventType subtype, GameObject target)
+    {
+        Target = target;
+        EventSubtype = subtype;
+    }
+}

@@ -1,0 +1,9 @@
+using UnityEngine;
+
+public class Overtime : MonoBehaviour
+{
+        private void Start()
+        {
+                
+        }
+}

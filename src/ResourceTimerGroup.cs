@@ -1,0 +1,38 @@
+using System.Collections.Generic;
+using Belmera.Game.LevelObject.Components.Work;
+using UnityEngine;
+
+public class ResourceTimerGroup : MonoBehaviour
+{
+    [SerializeField]
+    private string buildingName;
+    
+    [SerializeField]
+    private List<ResourceTimer> resourceTimers;
+    
+    private void Start()
+    {
+        WorkComponent.AddWorkComponentHandler += WorkComponentSpawned;
+    }
+
+    private void WorkComponentSpawned(WorkComponent obj)
+    {
+        if (obj.gameObject.name.Contains(buildingName))
+        {
+            foreach (ResourceTimer i in resourceTimers)
+            {
+                if (!i.gameObject.active)
+                {
+                    i.SetWorkComponent(obj);
+                    
+                    return;
+                }
+            }
+        }
+    }
+    
+    private void OnDestroy()
+    {
+        WorkComponent.AddWorkComponentHandler -= WorkComponentSpawned;
+    }
+}

@@ -1,0 +1,7 @@
+using UnityEngine;
+
+public class RightButtonSettings : MonoBehaviour
+{
+    [SerializeField] private GameObject settings;
+    public GameObject Settings => settings;
+}

@@ -1,0 +1,6 @@
+using UnityEngine;
+
+public class ThereIsStillDetectorTutor : MonoBehaviour
+{
+    public GameObject thereIsStill;
+}

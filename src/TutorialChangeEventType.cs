@@ -1,0 +1,4 @@
+using Belmera.Common.Events;
+
+public enum TutorialChangeEventType
+{ OFF }
