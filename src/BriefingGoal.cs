@@ -11,7 +11,7 @@ public class BriefingGoal : MonoBehaviour
     public void Show(Belmera.Game.Level.LevelCondition levelCondition)
     {
         string localizedText;
-        Level.LevelGoal goal = levelCondition;
+        Level.LevelGoal goal = (Level.LevelGoal)levelCondition;
         if (levelCondition.NeededCount > 1)
         {
             localizedText = $"{SceneSingleton<LocalizationManager>.Instance.GetString(goal.GoalDescription)} ({levelCondition.CurrentCount}\u00A0/\u00A0{levelCondition.NeededCount})";

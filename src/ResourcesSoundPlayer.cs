@@ -19,7 +19,7 @@ public class ResourcesSoundPlayer : MonoBehaviour
 	    sounds = new Dictionary<Resource, AudioData>();
 	    foreach (var rs in soundList)
 	    {
-	        resourceCount.Add(rs.resource, SceneSingleton<Level>.Instance.GetResourceCount(rs.resource));
+	        resourceCount.Add(rs.resource, SceneSingleton<Belmera.Game.Level.Level>.Instance.GetResourceCount(rs.resource));
 	        sounds.Add(rs.resource,rs.sound);
 	    }
         SceneSingleton<EventManager>.Instance.AddEventListener<ResourceValueEvent>(OnResources);
@@ -35,7 +35,7 @@ public class ResourcesSoundPlayer : MonoBehaviour
         if (obj.EventSubtype==ResourceValueEventType.Changed)
         {
             Resource resource = obj.Target.Resource;
-            float resourceCountCurrent = SceneSingleton<Level>.Instance.GetResourceCount(resource);
+            float resourceCountCurrent = SceneSingleton<Belmera.Game.Level.Level>.Instance.GetResourceCount(resource);
             if (resourceCount.ContainsKey(resource))
             {
                 if (resourceCount[resource] < resourceCountCurrent)

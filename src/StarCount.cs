@@ -1,3 +1,4 @@
+using Profile;
 using Belmera.Common.Profiles;
 using Belmera.Utils.Singleton;
 using UnityEngine;

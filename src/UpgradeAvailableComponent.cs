@@ -38,7 +38,7 @@ public class UpgradeAvailableComponent : MonoBehaviour
 		levelObject = GetComponent<LevelObject>();
 		// An object spawned after the level started would never see LevelReady, so it has to
 		// initialise here.
-		if (SceneSingleton<Level>.Instance.Started)
+		if (SceneSingleton<Belmera.Game.Level.Level>.Instance.Started)
 		{
 			Init();
 		}
@@ -53,7 +53,7 @@ public class UpgradeAvailableComponent : MonoBehaviour
 	{
 		// When the level restricts the upgrade task, no listeners are added, so later resource or
 		// object changes never refresh the arrow.
-		if (SceneSingleton<Level>.Instance.LevelConfig.RestrictedTasks.Contains(upgradeTask))
+		if (SceneSingleton<Belmera.Game.Level.Level>.Instance.LevelConfig.RestrictedTasks.Contains(upgradeTask))
 		{
 			arrowSpriteRenderer.enabled = false;
 			return;

@@ -21,7 +21,7 @@ namespace Level {
 		[SerializeField] private List<LevelGoal> _winConditions;
 		[SerializeField] private Bonus[] _restrictedBonuses;
 		[SerializeField] private List<Dialog> _dialogs;
-		[SerializeField] private List<Tutorial> _tutorials;
+		[SerializeField] private List<Tutorial.Tutorial> _tutorials;
 		[SerializeField] private BaseTrigger _levelStartTrigger;
 		[SerializeField] private BaseTrigger _levelEndTrigger;
 		[SerializeField] private Setting _setting;

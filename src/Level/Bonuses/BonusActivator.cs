@@ -16,7 +16,7 @@ namespace Level.Bonuses
         {
             foreach (BonusByResource bonus in _bonusByResources)
             {
-                Int32 count = SceneSingleton<ProfileManager>.Instance.GetActiveProfile<EmergencyCrewPlayerProfile>()
+                Int32 count = (Int32)SceneSingleton<ProfileManager>.Instance.GetActiveProfile<EmergencyCrewPlayerProfile>()
                     .GetPersistentResourceCount(bonus.Resource.name);
                 if (count == 0) continue;
                 SceneSingleton<Belmera.Game.Level.Level>.Instance.AddBonus(bonus.Bonuses[count - 1]);

@@ -113,7 +113,7 @@ namespace Level.Dialogs
                 animator.Play(HIDE);
             }
 
-            if (dialog.Position != Position.Center) _currentImage = ((int)dialog.Position - 1);
+            if (dialog.Position != Position.Default) _currentImage = ((int)dialog.Position - 1);
             SceneSingleton<Belmera.Game.Level.Level>.Instance.Started = false;
             SceneSingleton<Belmera.Game.Level.Level>.Instance.IgnoreMouse = true;
             var image = _dialogImages[_currentImage];
@@ -124,7 +124,7 @@ namespace Level.Dialogs
             _dialogTexts[_currentImage].text = SceneSingleton<LocalizationManager>.Instance.GetString(dialog.Text);
             _dialogNameUnit[_currentImage].text = SceneSingleton<LocalizationManager>.Instance.GetString(dialog.NameUnit);
             _window.SetActive(true);
-            if (_dialogsQueue.Peek().Position == Position.Center)
+            if (_dialogsQueue.Peek().Position == Position.Default)
             {
                 _currentImage = _currentImage == 0 ? 1 : 0;
             }
