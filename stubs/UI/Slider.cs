@@ -1,0 +1,60 @@
+// Stand-in for Unity's UnityEngine.UI.Slider, Scrollbar and ScrollRect.
+using UnityEngine.Events;
+
+namespace UnityEngine.UI
+{
+    public class Slider : Selectable
+    {
+        public class SliderEvent : UnityEvent<float>
+        {
+        }
+
+        private float _value;
+
+        public SliderEvent onValueChanged { get; set; } = new SliderEvent();
+
+        public float minValue { get; set; } = 0f;
+
+        public float maxValue { get; set; } = 1f;
+
+        public float value
+        {
+            get => _value;
+            set
+            {
+                float clamped = Mathf.Clamp(value, minValue, maxValue);
+                if (_value == clamped)
+                {
+                    return;
+                }
+                _value = clamped;
+                onValueChanged.Invoke(clamped);
+            }
+        }
+
+        public void SetValueWithoutNotify(float value) => _value = Mathf.Clamp(value, minValue, maxValue);
+    }
+
+    public class Scrollbar : Selectable
+    {
+        private float _value;
+
+        public float value
+        {
+            get => _value;
+            set => _value = Mathf.Clamp01(value);
+        }
+    }
+
+    public class ScrollRect : MonoBehaviour
+    {
+        private float _verticalNormalizedPosition;
+
+        // 1 is the top, 0 the bottom.
+        public float verticalNormalizedPosition
+        {
+            get => _verticalNormalizedPosition;
+            set => _verticalNormalizedPosition = Mathf.Clamp01(value);
+        }
+    }
+}
