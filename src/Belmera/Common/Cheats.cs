@@ -1,0 +1,7 @@
+namespace Belmera.Common
+{
+    public static class Cheats
+    {
+        public static bool Enabled { get; set; }
+    }
+}

@@ -1,0 +1,8 @@
+namespace Belmera.Common.Triggers
+{
+    public enum TriggerHandlerEventType
+    {
+        Triggered,
+        HandlerTriggered = Triggered
+    }
+}
