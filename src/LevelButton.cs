@@ -66,8 +66,9 @@ public class LevelButton : LevelCheck, IPointerEnterHandler, IPointerExitHandler
         }
     }
 
-    private void Awake()
+    protected override void Awake()
     {
+        base.Awake();
         _image = GetComponent<Image>();
         SelectHandler += OnSelected;
     }
@@ -133,8 +134,9 @@ public class LevelButton : LevelCheck, IPointerEnterHandler, IPointerExitHandler
         }        
     }
 
-    private void OnDestroy()
+    protected override void OnDestroy()
     {
+        base.OnDestroy();
         SelectHandler -= OnSelected;
     }
 

@@ -20,6 +20,7 @@ public class RenderedUnit : MonoBehaviour
 
     private void Awake()
     {
+        SceneLoader.LoadCompleteHandler += SceneLoaded;
     }
 
     public void ForceInit()

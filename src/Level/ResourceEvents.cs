@@ -1,4 +1,5 @@
 using Belmera.Common.Events;
+using Belmera.Game.Resources;
 
 // События, связанные с Resources
 namespace Level
@@ -6,6 +7,15 @@ namespace Level
     public enum NoResourceEventType
     {
         NO_RESOURCE, STOP_BLINK
+    }
+
+    public class NoResourceEvent : BaseEvent<NoResourceEventType, Resource>
+    {
+        public NoResourceEvent(NoResourceEventType subtype, Resource target)
+        {
+            Target = target;
+            EventSubtype = subtype;
+        }
     }
 
     public enum ResourcesEnum

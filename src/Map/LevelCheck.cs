@@ -25,7 +25,7 @@ namespace Map
         protected string ActiveAfterLevel => _activeAfterLevel;
         protected Button Button => _button;
 
-        private void Awake()
+        protected virtual void Awake()
         {
             EmergencyCrewPlayerProfile.Initialize();
             SceneSingleton<EventManager>.Instance.AddEventListener<LevelUnlockEvent>(OnLevelUnlock);
@@ -44,7 +44,7 @@ namespace Map
             OnLevelUnlock();
         }
 
-        private void OnDestroy()
+        protected virtual void OnDestroy()
         {
             SceneSingleton<EventManager>.Instance?.RemoveEventListener<LevelUnlockEvent>(OnLevelUnlock);
         }

@@ -12,4 +12,22 @@ namespace Level.Tutorial
         ANIMAL,
         ARRESTED
     }
+
+    public class TutorialEvent : BaseEvent<TutorialEventType, int>
+    {
+        public TutorialEvent(TutorialEventType subtype, int target)
+        {
+            Target = target;
+            EventSubtype = subtype;
+        }
+    }
+
+    public class TutorialStealEvent : BaseEvent<TutorialStealEventType, int>
+    {
+        public TutorialStealEvent(TutorialStealEventType subtype, int target)
+        {
+            Target = target;
+            EventSubtype = subtype;
+        }
+    }
 }
