@@ -1,0 +1,51 @@
+// Stand-in for Unity's UnityEngine.EventSystems pointer interfaces (events sent by Engine.Click/Hover/Leave),
+// and the namespace UnityEngine.SocialPlatforms, which the scripts only import.
+namespace UnityEngine.EventSystems
+{
+    public interface IEventSystemHandler
+    {
+    }
+
+    public interface IPointerEnterHandler : IEventSystemHandler
+    {
+        void OnPointerEnter(PointerEventData eventData);
+    }
+
+    public interface IPointerExitHandler : IEventSystemHandler
+    {
+        void OnPointerExit(PointerEventData eventData);
+    }
+
+    public interface IPointerClickHandler : IEventSystemHandler
+    {
+        void OnPointerClick(PointerEventData eventData);
+    }
+
+    public class BaseEventData
+    {
+    }
+
+    public class PointerEventData : BaseEventData
+    {
+        public enum InputButton
+        {
+            Left,
+            Right,
+            Middle
+        }
+
+        internal PointerEventData()
+        {
+        }
+
+        public InputButton button { get; set; }
+        public Vector2 position { get; set; }
+    }
+}
+
+namespace UnityEngine.SocialPlatforms
+{
+    public interface ISocialPlatform
+    {
+    }
+}
