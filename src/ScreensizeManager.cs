@@ -97,7 +97,7 @@ public class ScreensizeManager : ApplicationSingleton<ScreensizeManager>
         }
         EmergencyCrewPlayerProfile.Initialize();
         
-        windowName = Application.productName;
+        windowName ??= Application.productName;
         StartCoroutine(DoCheckScreenSize(true));
     }
 
