@@ -100,7 +100,6 @@ public class Options : Window
 
         profile.SoundVolume = _initialSound;
         profile.MusicVolume = _initialMusic;
-        profile.Fullscreen = _initialFullscreen;
         profile.SystemCursor = _initialCursor;
         profile.SavePersistentResourceCount("tutorial", _initialTutorial ? 1 : 0);
 
