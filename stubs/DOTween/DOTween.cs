@@ -8,8 +8,6 @@ namespace DG.Tweening
 {
     public enum LogBehaviour
     {
-        Default,
-        Verbose,
         ErrorsOnly
     }
 
@@ -262,8 +260,6 @@ namespace DG.Tweening
             t.Relative = true;
             return t;
         }
-
-        public static T SetLoops<T>(this T t, int loops) where T : Tween => t.SetLoops(loops, LoopType.Restart);
 
         public static T SetLoops<T>(this T t, int loops, LoopType loopType) where T : Tween
         {

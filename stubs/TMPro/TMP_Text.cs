@@ -23,7 +23,7 @@ namespace TMPro
 
         private string _text = "";
 
-        public OnChangeEvent onValueChanged { get; set; } = new OnChangeEvent();
+        public OnChangeEvent onValueChanged { get; } = new OnChangeEvent();
 
         public string text
         {

@@ -11,11 +11,11 @@ namespace UnityEngine.UI
 
         private float _value;
 
-        public SliderEvent onValueChanged { get; set; } = new SliderEvent();
+        public SliderEvent onValueChanged { get; } = new SliderEvent();
 
-        public float minValue { get; set; } = 0f;
+        public float minValue { get; } = 0f;
 
-        public float maxValue { get; set; } = 1f;
+        public float maxValue { get; } = 1f;
 
         public float value
         {
@@ -31,19 +31,10 @@ namespace UnityEngine.UI
                 onValueChanged.Invoke(clamped);
             }
         }
-
-        public void SetValueWithoutNotify(float value) => _value = Mathf.Clamp(value, minValue, maxValue);
     }
 
     public class Scrollbar : Selectable
     {
-        private float _value;
-
-        public float value
-        {
-            get => _value;
-            set => _value = Mathf.Clamp01(value);
-        }
     }
 
     public class ScrollRect : MonoBehaviour

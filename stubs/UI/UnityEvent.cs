@@ -15,8 +15,6 @@ namespace UnityEngine.Events
 
         public void RemoveListener(UnityAction call) => _calls.RemoveAll(c => c == call);
 
-        public void RemoveAllListeners() => _calls.Clear();
-
         public void Invoke()
         {
             foreach (UnityAction call in _calls.ToArray())
@@ -31,10 +29,6 @@ namespace UnityEngine.Events
         private readonly List<UnityAction<T0>> _calls = new List<UnityAction<T0>>();
 
         public void AddListener(UnityAction<T0> call) => _calls.Add(call);
-
-        public void RemoveListener(UnityAction<T0> call) => _calls.RemoveAll(c => c == call);
-
-        public void RemoveAllListeners() => _calls.Clear();
 
         public void Invoke(T0 arg0)
         {

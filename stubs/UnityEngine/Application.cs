@@ -36,9 +36,7 @@ namespace UnityEngine
 
     public enum FullScreenMode
     {
-        ExclusiveFullScreen,
         FullScreenWindow,
-        MaximizedWindow,
         Windowed
     }
 
@@ -65,9 +63,6 @@ namespace UnityEngine
             fullScreenMode = fullscreenMode;
             fullScreen = fullscreenMode != FullScreenMode.Windowed;
         }
-
-        public static void SetResolution(int width, int height, bool fullscreen) =>
-            SetResolution(width, height, fullscreen ? FullScreenMode.FullScreenWindow : FullScreenMode.Windowed);
 
         internal static void Reset() => SetResolution(1920, 1080, FullScreenMode.FullScreenWindow);
 
@@ -103,16 +98,13 @@ namespace UnityEngine
         }
     }
 
-    // Log to stdout; warnings, errors and exceptions to stderr.
+    // Log to stdout; errors and exceptions to stderr.
     public static class Debug
     {
         public static void Log(object message) => Console.Out.WriteLine(message);
         public static void Log(object message, Object context) => Log(message);
-        public static void LogWarning(object message) => Console.Error.WriteLine(message);
-        public static void LogWarning(object message, Object context) => LogWarning(message);
         public static void LogError(object message) => Console.Error.WriteLine(message);
         public static void LogError(object message, Object context) => LogError(message);
         public static void LogException(Exception exception) => Console.Error.WriteLine($"{exception.GetType().Name}: {exception.Message}\n{exception.StackTrace}");
-        public static void LogException(Exception exception, Object context) => LogException(exception);
     }
 }

@@ -67,14 +67,11 @@ namespace UnityEngine
             {
                 _bytes = File.ReadAllBytes(url.StartsWith("file://") ? url.Substring("file://".Length) : url);
             }
-            catch (Exception e)
+            catch (Exception)
             {
-                error = e.Message;
+                // A missing file gives the default texture.
             }
         }
-
-        public bool isDone => true;
-        public string error { get; }
 
         public Texture2D texture
         {

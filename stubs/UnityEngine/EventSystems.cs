@@ -21,25 +21,11 @@ namespace UnityEngine.EventSystems
         void OnPointerClick(PointerEventData eventData);
     }
 
-    public class BaseEventData
+    public class PointerEventData
     {
-    }
-
-    public class PointerEventData : BaseEventData
-    {
-        public enum InputButton
-        {
-            Left,
-            Right,
-            Middle
-        }
-
         internal PointerEventData()
         {
         }
-
-        public InputButton button { get; set; }
-        public Vector2 position { get; set; }
     }
 }
 

@@ -14,10 +14,6 @@ namespace UnityEngine
         internal bool _asset;
         internal string _tag = "Untagged";
 
-        public GameObject() : this("New Game Object")
-        {
-        }
-
         public GameObject(string name) : this(name, Type.EmptyTypes)
         {
         }
@@ -62,7 +58,6 @@ namespace UnityEngine
         public bool active
         {
             get => activeInHierarchy;
-            set => SetActive(value);
         }
 
         public void SetActive(bool value)

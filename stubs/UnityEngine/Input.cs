@@ -5,14 +5,8 @@ namespace UnityEngine
 {
     public enum KeyCode
     {
-        None = 0,
-        Backspace = 8,
-        Tab = 9,
-        Return = 13,
         Escape = 27,
-        Space = 32,
-        Alpha0 = 48, Alpha1, Alpha2, Alpha3, Alpha4, Alpha5, Alpha6, Alpha7, Alpha8, Alpha9,
-        A = 97, B, C, D, E, F, G, H, I, J, K, L, M, N, O, P, Q, R, S, T, U, V, W, X, Y, Z
+        E = 101
     }
 
     public static class Input
@@ -22,7 +16,6 @@ namespace UnityEngine
         private static HashSet<KeyCode> _up = new HashSet<KeyCode>();
 
         public static bool GetKey(KeyCode key) => _down.Contains(key);
-        public static bool GetKeyDown(KeyCode key) => _down.Contains(key);
         public static bool GetKeyUp(KeyCode key) => _up.Contains(key);
 
         internal static void Press(KeyCode key) => _pressed.Add(key);

@@ -7,7 +7,7 @@ namespace UnityEngine
     public abstract class Collider2D : Behaviour
     {
         public bool isTrigger { get; set; }
-        public Vector2 offset { get; set; }
+        public Vector2 offset { get; }
 
         internal Vector2 Origin => (Vector2)transform.position + offset;
 
@@ -25,7 +25,7 @@ namespace UnityEngine
 
     public class CircleCollider2D : Collider2D
     {
-        public float radius { get; set; } = 0.5f;
+        public float radius { get; } = 0.5f;
     }
 
     public class BoxCollider2D : Collider2D, IPolygon
@@ -43,8 +43,6 @@ namespace UnityEngine
     public class PolygonCollider2D : Collider2D, IPolygon
     {
         public Vector2[] points { get; set; } = new Vector2[0];
-
-        public void SetPath(int index, Vector2[] points) => this.points = points;
 
         Vector2[] IPolygon.WorldPoints() => points.Select(p => p + Origin).ToArray();
     }

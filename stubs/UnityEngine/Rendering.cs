@@ -39,10 +39,7 @@ namespace UnityEngine
         {
             this.width = width;
             this.height = height;
-            this.depth = depth;
         }
-
-        public int depth { get; set; }
     }
 
     public sealed class Sprite : Object
@@ -51,12 +48,10 @@ namespace UnityEngine
         {
         }
 
-        public Texture2D texture { get; private set; }
         public Rect rect { get; private set; }
-        public Vector2 pivot { get; private set; }
 
         public static Sprite Create(Texture2D texture, Rect rect, Vector2 pivot) =>
-            new Sprite { texture = texture, rect = rect, pivot = pivot };
+            new Sprite { rect = rect };
     }
 
     public sealed class Shader : Object
@@ -80,26 +75,12 @@ namespace UnityEngine
 
         public Material(Shader shader)
         {
-            this.shader = shader;
         }
 
-        public Material(Material source)
-        {
-            shader = source.shader;
-            _name = source._name;
-            _values = new Dictionary<int, object>(source._values);
-        }
-
-        public Shader shader { get; set; }
-
-        public void SetFloat(string name, float value) => SetFloat(Shader.PropertyToID(name), value);
         public void SetFloat(int nameID, float value) => _values[nameID] = value;
         public float GetFloat(string name) => GetFloat(Shader.PropertyToID(name));
         public float GetFloat(int nameID) => _values.TryGetValue(nameID, out var v) && v is float f ? f : 0;
-        public void SetVector(string name, Vector4 value) => SetVector(Shader.PropertyToID(name), value);
         public void SetVector(int nameID, Vector4 value) => _values[nameID] = value;
-        public Vector4 GetVector(string name) => GetVector(Shader.PropertyToID(name));
-        public Vector4 GetVector(int nameID) => _values.TryGetValue(nameID, out var v) && v is Vector4 f ? f : default;
         public void SetTexture(string name, Texture value) => SetTexture(Shader.PropertyToID(name), value);
         public void SetTexture(int nameID, Texture value) => _values[nameID] = value;
         public Texture GetTexture(string name) => GetTexture(Shader.PropertyToID(name));
@@ -119,7 +100,7 @@ namespace UnityEngine
             set => _material = value;
         }
 
-        public Bounds bounds { get; set; }
+        public Bounds bounds { get; }
     }
 
     public class SpriteRenderer : Renderer
@@ -131,8 +112,6 @@ namespace UnityEngine
     public struct AnimatorStateInfo
     {
         internal string _name;
-
-        public float normalizedTime { get; internal set; }
 
         public bool IsName(string name) => _name == name;
     }
@@ -146,8 +125,11 @@ namespace UnityEngine
 
         public AnimatorStateInfo GetCurrentAnimatorStateInfo(int layerIndex) => _state;
 
+        // The playback time is not modelled.
         [System.Obsolete("ForceStateNormalizedTime is deprecated. Please use Play or CrossFade instead.")]
-        public void ForceStateNormalizedTime(float normalizedTime) => _state.normalizedTime = normalizedTime;
+        public void ForceStateNormalizedTime(float normalizedTime)
+        {
+        }
 
         public void SetBool(string name, bool value) => _parameters[name] = value;
         public bool GetBool(string name) => _parameters.TryGetValue(name, out bool v) && v;
@@ -195,7 +177,6 @@ namespace UnityEngine
         public bool isPlaying { get; private set; }
 
         public void Play() => isPlaying = true;
-        public void Stop() => isPlaying = false;
     }
 
     public class Canvas : Behaviour

@@ -45,7 +45,6 @@ namespace UnityEngine
         public Transform parent
         {
             get => _parent;
-            set => SetParent(value);
         }
 
         internal Transform root => _parent == null ? this : _parent.root;
