@@ -121,8 +121,9 @@ public class ResourceMarket : MonoBehaviour
         aResource -= aValue;
         bResource += bValue;
 
-        SaveResource(resourceA, aResource);
-        SaveResource(resourceB, bResource);
+        // A level resource is saved as a change of its count.
+        SaveResource(resourceA, resourceA.Persistent ? aResource : -aValue);
+        SaveResource(resourceB, resourceB.Persistent ? bResource : bValue);
 
         SceneSingleton<EventManager>.Instance.DispatchEvent(new ResourceValueEvent(ResourceValueEventType.CHANGE, new ResourceValue()));
         return true;
