@@ -189,10 +189,7 @@ namespace UnityEngine
             {
                 Send(behaviour, "OnApplicationQuit");
             }
-            foreach (var go in _objects.Where(go => go._transform._parent == null).ToArray())
-            {
-                DestroyNow(go, true);
-            }
+            DestroyRoots(_objects.Where(go => go._transform._parent == null).ToArray());
             Running = false;
         }
 
@@ -276,9 +273,20 @@ namespace UnityEngine
 
         internal static void UnloadScenes()
         {
-            foreach (var go in _objects.Where(go => go._transform._parent == null && !go._dontDestroyOnLoad).ToArray())
+            DestroyRoots(_objects.Where(go => go._transform._parent == null && !go._dontDestroyOnLoad).ToArray());
+        }
+
+        // As when Unity unloads a scene: every behaviour is disabled before any is destroyed.
+        private static void DestroyRoots(GameObject[] roots)
+        {
+            foreach (var behaviour in roots.SelectMany(Tree).SelectMany(go => go._components.OfType<MonoBehaviour>()).Where(b => b._onEnableCalled).ToArray())
             {
-                DestroyNow(go, true);
+                behaviour._onEnableCalled = false;
+                Send(behaviour, "OnDisable");
+            }
+            foreach (var root in roots)
+            {
+                DestroyNow(root, true);
             }
         }
 
