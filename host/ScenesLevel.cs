@@ -77,7 +77,7 @@ namespace Host
             var rescuer = Asset<WorkerResource>("Rescuer");
             TaskCost Cost(Resource resource, float count) => Value<TaskCost>(("_resource", resource), ("_resourceCount", count));
             var extinguish = Asset<Task>("Extinguish", ("_costs", new List<TaskCost> { Cost(rescuer, 1) }), ("_resultState", "Extinguished"));
-            var clear = Asset<Task>("Clear rubble", ("_costs", new List<TaskCost> { Cost(rescuer, 1) }), ("_resultState", "Cleared"));
+            var clear = Asset<Task>("Clear rubble", ("_costs", new List<TaskCost> { Cost(rescuer, 1) }), ("_resultState", "Cleared"), ("_workState", "Clearing"));
             var digOut = Asset<Task>("Dig out victims", ("_costs", new List<TaskCost> { Cost(rescuer, 2), Cost(money, 20) }), ("_resultState", "Cleared"));
             var demolish = Asset<Task>("Demolish", ("_costs", new List<TaskCost> { Cost(rescuer, 1) }), ("_resultState", "Cleared"));
             var adrenaline = Asset<RunnerSpeedBonus>("Adrenaline", ("_duration", 10f), ("_multiplier", 2f));
@@ -149,7 +149,12 @@ namespace Host
             }
             var fire = Target("Fire", firePoint, 3f, "Burning", new[] { State("Burning", extinguish), State("Extinguished") }, Amount(money, 10));
             Set(fire, "_tagCollection", Value<TagCollection>(("_tags", new List<string> { "Fire" })));
-            Target("Rubble", rubblePoint, 4f, "Blocked", new[] { State("Blocked", clear, digOut, demolish), State("Cleared") }, Amount(debris, 5), Amount(money, 5));
+            // A second work spot: while the fire's spot is taken, a click is refused for want of workers, not of a way.
+            Set(fire.GetComponent<WorkComponent>(), "_waypoints", new List<WorkWaypoint> { Value<WorkWaypoint>(("_point", firePoint)), Value<WorkWaypoint>(("_point", firePoint)) });
+            var rubble = Target("Rubble", rubblePoint, 4f, "Blocked", new[] { State("Blocked", clear, digOut, demolish), State("Clearing"), State("Cleared") });
+            // "Clear rubble" holds the rubble "Clearing" (no tasks: a click calls the rescuer back) and works there.
+            Set(rubble.GetComponent<WorkComponent>(), "_resourcesForWorker", new[] { "Blocked", "Clearing" }.Select(state => Value<WorkComponent.ResourcesForWorker>(
+                ("_state", state), ("_resources", new List<ResourceValue> { Amount(debris, 5), Amount(money, 5) }))).ToList());
             Target("House", housePoint, 4f, "Collapsed", new[] { State("Collapsed", clear), State("Cleared") }, Amount(debris, 5));
 
             var canvas = Canvas().transform;

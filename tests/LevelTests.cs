@@ -6,7 +6,6 @@ using Belmera.Common.Triggers;
 using Belmera.Game.Bonuses;
 using Belmera.Game.Level;
 using Belmera.Game.LevelObject;
-using Belmera.Game.LevelObject.Components.Work;
 using Belmera.Game.NavGraph;
 using Belmera.Game.Resources;
 using Belmera.Utils.Singleton;
@@ -174,15 +173,7 @@ namespace Program.Tests
         [Fact]
         public void RefusedTasksSayWhy() // J16
         {
-            // The fire can be fought from a second spot; the rubble is "Clearing" while its task waits.
-            Play(extra: () =>
-            {
-                var waypoints = Field<List<WorkWaypoint>>(Built("Fire").GetComponent<WorkComponent>(), "_waypoints");
-                waypoints.Add(Scenes.Value<WorkWaypoint>(("_point", waypoints[0].Point)));
-                var rubbleStates = Field<List<LevelObjectState>>(Built("Rubble").GetComponent<LevelObject>(), "_states");
-                Scenes.Set(rubbleStates[0].Tasks[0], "_workState", "Clearing");
-                rubbleStates.Add(Scenes.State("Clearing"));
-            });
+            Play();
             var refused = new List<string>();
             int noPath = 0;
             Listen<NoResourceEvent>(e => refused.Add(e.Target.name));
