@@ -188,7 +188,7 @@ namespace Program.Tests
         }
 
         [Fact]
-        public void SpecialEventSpawnsAndCancelsTasksInItsRegion() // J24
+        public void HazardsStrikeAndZonesHideOrWetHeroes() // J24
         {
             OpenLevel(() =>
             {
@@ -198,6 +198,21 @@ namespace Program.Tests
                 var region = Scenes.Add<PolygonCollider2D>("Danger zone", quake.transform);
                 region.isTrigger = true;
                 region.points = new[] { new Vector2(4, 4), new Vector2(6, 4), new Vector2(6, 6), new Vector2(4, 6) };
+                var slope = Scenes.LevelObject("Slope", new Vector3(40, 0, 0), "Waiting", new[] { Scenes.State("Waiting"), Scenes.State("Avalanching") });
+                var crate = Scenes.Obj("Crate");
+                crate.transform.position = new Vector3(41, 0, 0);
+                Scenes.Set(slope.gameObject.AddComponent<Avalanche>(), "crates", new[] { crate });
+                Scenes.Set(slope.GetComponent<Avalanche>(), "cratesPrefab", Scenes.Prefab("Snowed crate", go => { }));
+
+                var hiker = Walker(Scenes.Obj("Hiker"), new Vector3(70, 0, 0));
+                hiker.AddComponent<HeroInvisibility>();
+                hiker.AddComponent<AudioComponent>();
+                var swim = hiker.AddComponent<SwimComponent>();
+                Scenes.Set(swim, "waterTag", "Water");
+                Scenes.Set(swim, "animator", hiker.GetComponentInChildren<Animator>());
+                Scenes.Set(swim, "audioData", Scenes.Asset<AudioData>("Splash", ("_clip", AudioClip.Create("splash", 44100, 1, 44100, false)), ("_loop", true)));
+                Zone("Forest", "Invisibility", new Vector3(50, 0, 0));
+                Zone("Lake", "Water", new Vector3(60, 0, 0));
             });
             void PressE()
             {
@@ -225,29 +240,7 @@ namespace Program.Tests
             Game.Run(25);
             Assert.Equal("Extinguished", State("Fire"));
             Assert.True(Game.Shown("Crack(Clone)"));
-        }
 
-        [Fact]
-        public void AvalancheReplacesCratesAndZonesHideOrWetHeroes() // J24
-        {
-            OpenLevel(() =>
-            {
-                var slope = Scenes.LevelObject("Slope", new Vector3(40, 0, 0), "Waiting", new[] { Scenes.State("Waiting"), Scenes.State("Avalanching") });
-                var crate = Scenes.Obj("Crate");
-                crate.transform.position = new Vector3(41, 0, 0);
-                Scenes.Set(slope.gameObject.AddComponent<Avalanche>(), "crates", new[] { crate });
-                Scenes.Set(slope.GetComponent<Avalanche>(), "cratesPrefab", Scenes.Prefab("Snowed crate", go => { }));
-
-                var hiker = Walker(Scenes.Obj("Hiker"), new Vector3(70, 0, 0));
-                hiker.AddComponent<HeroInvisibility>();
-                hiker.AddComponent<AudioComponent>();
-                var swim = hiker.AddComponent<SwimComponent>();
-                Scenes.Set(swim, "waterTag", "Water");
-                Scenes.Set(swim, "animator", hiker.GetComponentInChildren<Animator>());
-                Scenes.Set(swim, "audioData", Scenes.Asset<AudioData>("Splash", ("_clip", AudioClip.Create("splash", 44100, 1, 44100, false)), ("_loop", true)));
-                Zone("Forest", "Invisibility", new Vector3(50, 0, 0));
-                Zone("Lake", "Water", new Vector3(60, 0, 0));
-            });
             Game.Find<LevelObject>("Slope").CurrentStateName = "Avalanching";
             Game.Run(0.1f);
             Assert.Equal(new Vector3(41, 0, 0), Game.Find("Snowed crate(Clone)").transform.position);
