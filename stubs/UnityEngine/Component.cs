@@ -13,10 +13,7 @@ namespace UnityEngine
         public GameObject gameObject => _gameObject;
         public Transform transform => _gameObject._transform;
 
-        public string tag
-        {
-            get => _gameObject.tag;
-        }
+        public string tag => _gameObject.tag;
 
         public bool CompareTag(string tag) => _gameObject.CompareTag(tag);
 

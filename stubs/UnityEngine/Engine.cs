@@ -81,7 +81,7 @@ namespace UnityEngine
             {
                 var obj = _toDestroy[0];
                 _toDestroy.RemoveAt(0);
-                DestroyNow(obj, true);
+                DestroyNow(obj);
             }
             if (_quitRequested)
             {
@@ -241,9 +241,9 @@ namespace UnityEngine
             }
         }
 
-        // Runs a scene builder: Awake/OnEnable of what it creates come after it, in creation order.
         internal static bool HasScene(string scene) => _builders.ContainsKey(scene);
 
+        // Runs a scene builder: Awake/OnEnable of what it creates come after it, in creation order.
         internal static void Build(string scene)
         {
             _deferDepth++;
@@ -286,7 +286,7 @@ namespace UnityEngine
             }
             foreach (var root in roots)
             {
-                DestroyNow(root, true);
+                DestroyNow(root);
             }
         }
 
@@ -304,7 +304,7 @@ namespace UnityEngine
                 Send(behaviour, "Awake");
             }
             bool active = go.activeInHierarchy;
-            bool wanted = active && behaviour._enabled && behaviour._awakeCalled && !behaviour._destroyed;
+            bool wanted = active && behaviour._enabled && behaviour._awakeCalled;
             if (wanted && !behaviour._onEnableCalled)
             {
                 behaviour._onEnableCalled = true;
@@ -347,7 +347,7 @@ namespace UnityEngine
             }
         }
 
-        private static void DestroyNow(Object obj, bool messages)
+        private static void DestroyNow(Object obj)
         {
             if (obj._destroyed)
             {
@@ -357,17 +357,14 @@ namespace UnityEngine
             {
                 var tree = Tree(root);
                 var behaviours = tree.SelectMany(go => go._components.OfType<MonoBehaviour>()).ToArray();
-                if (messages)
+                foreach (var behaviour in behaviours.Where(b => b._onEnableCalled))
                 {
-                    foreach (var behaviour in behaviours.Where(b => b._onEnableCalled))
-                    {
-                        behaviour._onEnableCalled = false;
-                        Send(behaviour, "OnDisable");
-                    }
-                    foreach (var behaviour in behaviours.Where(b => b._awakeCalled))
-                    {
-                        Send(behaviour, "OnDestroy");
-                    }
+                    behaviour._onEnableCalled = false;
+                    Send(behaviour, "OnDisable");
+                }
+                foreach (var behaviour in behaviours.Where(b => b._awakeCalled))
+                {
+                    Send(behaviour, "OnDestroy");
                 }
                 foreach (var go in tree)
                 {
@@ -393,12 +390,12 @@ namespace UnityEngine
                 }
                 if (component is MonoBehaviour behaviour)
                 {
-                    if (messages && behaviour._onEnableCalled)
+                    if (behaviour._onEnableCalled)
                     {
                         behaviour._onEnableCalled = false;
                         Send(behaviour, "OnDisable");
                     }
-                    if (messages && behaviour._awakeCalled)
+                    if (behaviour._awakeCalled)
                     {
                         Send(behaviour, "OnDestroy");
                     }

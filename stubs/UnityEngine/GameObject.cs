@@ -55,10 +55,7 @@ namespace UnityEngine
         public bool activeInHierarchy => _activeSelf && (_transform._parent == null || _transform._parent._gameObject.activeInHierarchy);
 
         [Obsolete("GameObject.active is obsolete. Use GameObject.SetActive(), GameObject.activeSelf or GameObject.activeInHierarchy.")]
-        public bool active
-        {
-            get => activeInHierarchy;
-        }
+        public bool active => activeInHierarchy;
 
         public void SetActive(bool value)
         {

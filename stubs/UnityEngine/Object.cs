@@ -47,10 +47,10 @@ namespace UnityEngine
 
         public override int GetHashCode() => _instanceId;
 
-        public static T Instantiate<T>(T original, Transform parent) where T : Object => Cloner.Instantiate(original, parent, false, null, null);
+        public static T Instantiate<T>(T original, Transform parent) where T : Object => Cloner.Instantiate(original, parent, null, null);
 
         public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation) where T : Object =>
-            Cloner.Instantiate(original, null, true, position, rotation);
+            Cloner.Instantiate(original, null, position, rotation);
 
         public static void Destroy(Object obj) => Engine.Destroy(obj);
 

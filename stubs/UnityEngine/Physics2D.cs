@@ -54,11 +54,7 @@ namespace UnityEngine
 
         internal static void Tick()
         {
-            var colliders = Engine._objects
-                .Where(go => !go._destroyed && go.activeInHierarchy)
-                .SelectMany(go => go._components.OfType<Collider2D>())
-                .Where(c => c.enabled)
-                .ToArray();
+            var colliders = Object.FindObjectsOfType<Collider2D>().Where(c => c.enabled).ToArray();
             var contacts = new HashSet<(Collider2D, Collider2D)>();
             for (int i = 0; i < colliders.Length; i++)
             {

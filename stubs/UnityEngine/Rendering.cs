@@ -7,8 +7,7 @@ namespace UnityEngine
     public class Camera : Behaviour
     {
         // The first enabled camera tagged "MainCamera" on an active object.
-        public static Camera main => Engine._objects
-            .Where(go => !go._destroyed && go._tag == "MainCamera" && go.activeInHierarchy)
+        public static Camera main => GameObject.FindGameObjectsWithTag("MainCamera")
             .SelectMany(go => go._components.OfType<Camera>())
             .FirstOrDefault(c => c.enabled);
 

@@ -42,10 +42,7 @@ namespace UnityEngine
             set => _localScale = value;
         }
 
-        public Transform parent
-        {
-            get => _parent;
-        }
+        public Transform parent => _parent;
 
         internal Transform root => _parent == null ? this : _parent.root;
 
