@@ -181,7 +181,8 @@ namespace Program.Tests
             Options.TutorialChangeHandler = null;
         }
 
-        // J07: what the profile keeps comes back on the next start; it lives in the per-user folder.
+        // J07: what the profile keeps comes back on the next start, changes made without a switch too;
+        // it lives in the per-user folder.
         [Fact]
         public void ProfilesComeBackAfterARestart()
         {
@@ -193,13 +194,14 @@ namespace Program.Tests
             profile.SavePersistentResourceCount("MetaRescuer", 1);
             profile.CompleteAchievement("FIREFIGHTER");
             profile.PutOutFiresCount = 7;
-            Game.Do("click Options", "wait 0.5", "set Music 0.25", "click Close", "wait 0.5", "click New player", "wait 0.5", "type Bob", "click OK", "wait 0.5", "click Apply");
+            Game.Do("click Options", "wait 0.5", "set Music 0.25", "click Close", "wait 0.5", "click New player", "wait 0.5", "type Bob", "click OK", "wait 0.5", "click Easy", "click Apply");
 
             Game.Quit();
             Game.Restart();
             Assert.True(Game.Until(() => Game.Scene == "Main"));
             Game.Run(2);
             Assert.Equal("Bob", Game.Text("Player"));
+            Assert.Equal((int)ProjectConstant.Difficulty.Easy, Game.Profile.GameMode);
             Assert.False(Game.Shown("New player window panel"));
             Game.Do("click New player", "wait 0.5", "type Anna");
             Assert.False(Game.Find<Button>("OK").interactable);

@@ -32,10 +32,14 @@ namespace Belmera.Common.Profiles
             return _activeProfile as T;
         }
 
-        // Activates the named profile (a new one for an unknown name) and writes it.
+        // Writes the profile it leaves, activates the named profile (a new one for an unknown name) and writes it.
         public void SetActiveProfile<T>(string name) where T : PlayerProfile, new()
         {
             Load(typeof(T));
+            if (_activeProfile != null)
+            {
+                Save();
+            }
             _activeProfile = _profiles.Find(p => p.PlayerName == name);
             if (_activeProfile == null)
             {
@@ -55,6 +59,14 @@ namespace Belmera.Common.Profiles
             File.Delete(GetProfileFile(_activeProfile.PlayerName));
             _activeProfile.PlayerName = name;
             Save();
+        }
+
+        private void OnApplicationQuit()
+        {
+            if (_activeProfile != null)
+            {
+                Save();
+            }
         }
 
         private static string GetProfileFile(string name)
