@@ -8,7 +8,7 @@ using UnityEngine.UI;
 /// <summary>
 /// At the end of a level shows each achievement completed in it for a while (icon and
 /// description, as AchievementPopupWindow and AchievementCounter.Dictionary give them), then the
-/// win menu with the stars.
+/// win menu, which shows the stars the level earned.
 /// </summary>
 public class AchievementWindowsController : MonoBehaviour
 {
@@ -21,10 +21,10 @@ public class AchievementWindowsController : MonoBehaviour
 
     public void ShowAchievements(Queue<string> keys, int starsCount)
     {
-        StartCoroutine(ShowInTurn(keys, starsCount));
+        StartCoroutine(ShowInTurn(keys));
     }
 
-    private IEnumerator ShowInTurn(Queue<string> keys, int starsCount)
+    private IEnumerator ShowInTurn(Queue<string> keys)
     {
         while (keys.Count > 0)
         {
@@ -36,6 +36,6 @@ public class AchievementWindowsController : MonoBehaviour
         }
 
         _window.SetActive(false);
-        _winMenu.Show(starsCount);
+        _winMenu.Show();
     }
 }

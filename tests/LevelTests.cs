@@ -250,22 +250,26 @@ namespace Program.Tests
         {
             Play(extra: () => Scenes.Set(Scenes.Set(Scenes.Add<ParticlePlayerOnLevelEvent>("Sparks"), "_event", LevelEventType.Success),
                 "_fireworks", Scenes.Add<ParticleSystem>("Particles")));
+            // Achievements off: AchievementCounter shows the win menu itself; a slow win earns 2 stars.
+            Settings.AchievementIsOn = false;
+            Game.Run(60);
             Game.Do("click Fire", "click Rubble", "click Clear rubble", "wait 7.5");
             Assert.False(Game.Shown("Win menu panel"));
             Assert.False(Game.Find<ParticleSystem>("Particles").isPlaying);
             Game.Do("click Continue", "wait 1.5");
             Assert.True(Game.Shown("Win menu panel"));
             Assert.Equal("Level complete!", Game.Text("Win title"));
-            Assert.True(Game.Shown("Star 1") && Game.Shown("Star 2") && Game.Shown("Star 3"));
+            Assert.True(Game.Shown("Star 1") && Game.Shown("Star 2"));
+            Assert.False(Game.Shown("Star 3"));
             Assert.True(Game.Shown("Firework"));
             Assert.True(Game.Find<ParticleSystem>("Particles").isPlaying);
             var result = Game.Profile.GetLevelResult("Test level");
             Assert.True(result.Complete);
-            Assert.Equal((3, 1), (result.StarsCount, result.Chapter));
-            Assert.Equal(3, Game.Profile.Stars);
+            Assert.Equal((2, 1), (result.StarsCount, result.Chapter));
+            Assert.Equal(2, Game.Profile.Stars);
 
             Game.Restart();
-            Assert.Equal(3, Game.Profile.GetLevelResult("Test level").StarsCount);
+            Assert.Equal(2, Game.Profile.GetLevelResult("Test level").StarsCount);
         }
 
         [Fact]
@@ -460,7 +464,7 @@ namespace Program.Tests
                 Assert.Equal("Earn 100 coins", Game.Text("Achievement text"));
                 Game.Run(2.2f);
                 Assert.False(Game.Shown("Achievement"));
-                Assert.True(Game.Shown("Win menu panel"));
+                Assert.True(Game.Shown("Win menu panel") && Game.Shown("Star 3"));
 
                 // Once complete, an achievement is not completed again.
                 Game.Open("Level 1");
