@@ -339,6 +339,7 @@ namespace Program.Tests
             });
             CurrentLevel.ModifyResourceCount(ResourceMarket.GetResourceInGame("Money"), 10);
             CurrentLevel.ModifyResourceCount(ResourceMarket.GetResourceInGame("Debris"), 5);
+            Game.Run(1f / 60);
             Assert.Equal(new[] { MetaEventType.META_SHIP_1, MetaEventType.META_TRUCK_3 }, counted);
         }
 

@@ -436,7 +436,7 @@ namespace Program.Tests
             {
                 Boot();
                 Game.Profile.PutOutFiresCount = 19;
-                Game.Profile.Money = 90;
+                Game.Profile.Money = 85;
                 Open("Test level", () =>
                 {
                     var popup = Scenes.Add<AchievementPopupWindow>("Achievement popup", Scenes.Canvas("Popups").transform);
@@ -455,8 +455,10 @@ namespace Program.Tests
                 Assert.True(popupPosition.anchoredPosition.x > -100);
                 Assert.Equal("achievement_20fire", Game.Find<Image>("Popup icon").sprite.name);
 
-                // The money of the level makes 100 coins in all: both achievements show, then the win menu.
+                // The whole delivery that wins counts: the level's 15 coins make 100 in all, both
+                // achievements show, then the win menu.
                 Game.Do("click Continue", "wait 1.3");
+                Assert.Equal(100, Game.Profile.Money);
                 Assert.Equal(new[] { Achievements.achievement_20fire, Achievements.achievement_money100 }, completed);
                 Assert.Equal("Put out 20 fires", Game.Text("Achievement text"));
                 Assert.False(Game.Shown("Win menu panel"));

@@ -1,3 +1,4 @@
+using System.Collections;
 using System.Collections.Generic;
 using System.Linq;
 using Belmera.Common.Events;
@@ -125,7 +126,6 @@ namespace Belmera.Game.Level
             }
         }
 
-        // FINISH first, so that meta rewards are counted before the result.
         private void OnLevelConditionEvent(LevelConditionEvent levelConditionEvent)
         {
             List<LevelCondition> winConditions = _levelConfig.WinConditions.ToList();
@@ -134,6 +134,14 @@ namespace Belmera.Game.Level
                 return;
             }
             _finished = true;
+            StartCoroutine(Finish());
+        }
+
+        // At the end of the frame, once what completed the conditions (a whole delivery, its task)
+        // has been counted; FINISH first, so that meta rewards are counted before the result.
+        private IEnumerator Finish()
+        {
+            yield return new WaitForEndOfFrame();
             SceneSingleton<EventManager>.Instance.DispatchEvent(new LevelEvent(LevelEventType.FINISH, this));
             SceneSingleton<EventManager>.Instance.DispatchEvent(new LevelEvent(LevelEventType.Success, this));
             SceneSingleton<EventManager>.Instance.DispatchEvent(new LevelEvent(LevelEventType.Done, this));
