@@ -155,14 +155,14 @@ namespace Program.Tests
             Assert.Contains(">0.5</_soundVolume>", File.ReadAllText(file));
             Assert.Equal(0.25f, Game.Profile.MusicVolume);
             Assert.False(UnityEngine.Screen.fullScreen);
-            Assert.True(SceneSingleton<CursorManager>.Instance.SystemCursor);
+            Assert.Null(Cursor.Texture);
 
             Game.Do("click Discard", "wait 0.5");
             Assert.False(Game.Shown("Options window panel"));
             Assert.Equal(1, Game.Profile.SoundVolume);
             Assert.Equal(1, Game.Profile.MusicVolume);
             Assert.True(UnityEngine.Screen.fullScreen);
-            Assert.False(SceneSingleton<CursorManager>.Instance.SystemCursor);
+            Assert.Equal("cursor", Cursor.Texture.name);
             Assert.Contains(">1</_soundVolume>", File.ReadAllText(file));
             Assert.Null(tutorialChange);
 
@@ -179,6 +179,11 @@ namespace Program.Tests
             Assert.False(Game.Shown("Tutorial confirmation window panel"));
             Assert.False(Game.Shown("Options window panel"));
             Options.TutorialChangeHandler = null;
+
+            // The choice is applied at the next start.
+            Game.Restart();
+            Game.Run(0.1f);
+            Assert.Equal("cursor", Cursor.Texture.name);
         }
 
         // J07: what the profile keeps comes back on the next start, changes made without a switch too;

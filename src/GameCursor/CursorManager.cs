@@ -1,6 +1,7 @@
 using Profile;
 using Belmera.Common.Profiles;
 using Belmera.Utils.Singleton;
+using UnityEngine;
 
 namespace GameCursor
 {
@@ -9,9 +10,7 @@ namespace GameCursor
     /// </summary>
     public class CursorManager : ApplicationSingleton<CursorManager>
     {
-        private bool _systemCursor;
-
-        public bool SystemCursor => _systemCursor;
+        [SerializeField] private Texture2D _cursor;
 
         private void Start()
         {
@@ -20,7 +19,8 @@ namespace GameCursor
 
         public void UpdateSystemCursor()
         {
-            _systemCursor = SceneSingleton<ProfileManager>.Instance.GetActiveProfile<EmergencyCrewPlayerProfile>().SystemCursor;
+            bool systemCursor = SceneSingleton<ProfileManager>.Instance.GetActiveProfile<EmergencyCrewPlayerProfile>().SystemCursor;
+            Cursor.SetCursor(systemCursor ? null : _cursor, Vector2.zero, CursorMode.Auto);
         }
     }
 }

@@ -177,6 +177,7 @@ namespace UnityEngine
             Physics2D.Reset();
             Screen.Reset();
             AudioListener.volume = 1;
+            Cursor.SetCursor(null, Vector2.zero, CursorMode.Auto);
             Application.targetFrameRate = -1;
             DG.Tweening.DOTween.Clear();
         }

@@ -1,4 +1,5 @@
-// Stand-in for Unity's UnityEngine.Input, KeyCode and GUILayout.Button: state set by Engine.PressKey / PressGuiButton.
+// Stand-in for Unity's UnityEngine.Input, KeyCode and GUILayout.Button: state set by Engine.PressKey / PressGuiButton;
+// and for UnityEngine.Cursor, which keeps the picture it was given.
 using System.Collections.Generic;
 
 namespace UnityEngine
@@ -34,6 +35,19 @@ namespace UnityEngine
             _down.Clear();
             _up.Clear();
         }
+    }
+
+    public enum CursorMode
+    {
+        Auto
+    }
+
+    public static class Cursor
+    {
+        // The picture set last; null is the system cursor.
+        public static Texture2D Texture { get; private set; }
+
+        public static void SetCursor(Texture2D texture, Vector2 hotspot, CursorMode cursorMode) => Texture = texture;
     }
 
     public static class GUILayout
