@@ -40,6 +40,7 @@ public class ResourcesSoundPlayer : MonoBehaviour
             {
                 if (resourceCount[resource] < resourceCountCurrent)
                 {
+                    SceneSingleton<AudioManager>.Instance.PlaySound(null, sounds[resource]);
                     resourceCount[resource] = resourceCountCurrent;
                 }
             }

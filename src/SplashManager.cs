@@ -95,7 +95,7 @@ public class SplashManager : MonoBehaviour
             splash.Image = Sprite.Create(value as Texture2D,new Rect(0, 0, value.width, value.height), Vector2.zero);
         }
 
-        StartCoroutine(ShowNextSplash());
+        _splashCoroutine = StartCoroutine(ShowNextSplash());
     }
 
     public void ClickSplash()

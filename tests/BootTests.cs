@@ -24,7 +24,10 @@ namespace Program.Tests
             Game.Do("click Skip", "wait 1");
             Assert.Equal(((RectTransform)Game.Find("Splash").transform).rect.width, logo.rectTransform.sizeDelta.x);
             Assert.Equal("Start", Game.Scene);
-            Game.Run(7);
+            // The logo skipped to keeps its 5 s.
+            Game.Run(3.5f);
+            Assert.Equal(1, logo.color.a, 2);
+            Game.Run(3.5f);
             Assert.Equal("Main", Game.Scene);
         }
 

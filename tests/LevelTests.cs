@@ -13,6 +13,7 @@ using Host;
 using Level;
 using Level.Bonuses;
 using Level.ContextMenu;
+using Level.Dialogs;
 using TMPro;
 using UnityEngine;
 using UnityEngine.UI;
@@ -124,7 +125,15 @@ namespace Program.Tests
         [Fact]
         public void DialogsPauseTheLevelUntilContinued() // J14
         {
-            Play(readDialog: false);
+            // Two more dialogs on the coins of the fire: three are queued at once.
+            Play(readDialog: false, extra: () =>
+            {
+                var dialogs = Field<List<Dialog>>(Built("Level").GetComponent<GameLevel>().LevelConfig, "_dialogs");
+                dialogs.Add(Scenes.Value<Dialog>(("_text", "goal_money"), ("nameUnit", "dialog_chief"), ("_trigger", dialogs[1].Trigger)));
+                dialogs.Add(Scenes.Value<Dialog>(("_text", "goal_debris"), ("nameUnit", "dialog_chief"), ("_trigger", dialogs[1].Trigger)));
+            });
+            var shown = new List<int>();
+            Listen<DialogEvent>(e => shown.Add(e.EventSubtype == DialogEventType.Show ? e.Target : -1));
             Assert.Equal("Chief", Game.Text("Dialog left name"));
             Assert.False(CurrentLevel.Started);
             float time = CurrentLevel.CurrentLevelTime;
@@ -139,7 +148,8 @@ namespace Program.Tests
             Game.Do("click Fire", "wait 8");
             Assert.Equal("The fire is out. Now clear the rubble.", Game.Text("Dialog right text"));
             Assert.False(CurrentLevel.Started);
-            Game.Do("click Continue");
+            Game.Do("click Continue", "click Continue", "click Continue");
+            Assert.Equal(new[] { -1, 1, -1, 2, -1, 3, -1 }, shown);
             Assert.False(Game.Shown("Dialog window"));
             Assert.True(CurrentLevel.Started);
         }
@@ -403,12 +413,16 @@ namespace Program.Tests
                 }
                 Scenes.Set(mini, "headResourceImage", Scenes.Image("Resource picture", mini.transform));
                 Scenes.Set(mini, "fromImage1", Scenes.Image("Source picture", mini.transform));
+                var coinSound = Scenes.Asset<Belmera.Common.Audio.AudioData>("Coins", ("_clip", AudioClip.Create("coins", 44100 * 60, 1, 44100, false)));
+                Scenes.Set(Scenes.Add<ResourcesSoundPlayer>("Resource sounds"), "soundList",
+                    new List<ResourceSound> { new ResourceSound { resource = Built("Level").GetComponent<GameLevel>().LevelConfig.Resources.First().Resource, sound = coinSound } });
             });
             var money = ResourceMarket.GetResourceInGame("Money");
             int converted = 0;
             Listen<ResourceValueEvent>(e => converted += e.EventSubtype == ResourceValueEventType.CHANGE ? 1 : 0);
             Game.Do("click Fire", "wait 7.5", "click Continue");
             Assert.Equal(10, ResourceMarket.GetResource(money));
+            Assert.Contains(UnityEngine.Object.FindObjectsOfType<AudioSource>(), source => source.isPlaying && source.clip.name == "coins");
             Assert.True(ResourceMarket.HaveResource(money, 10));
             Assert.False(ResourceMarket.HaveResource(coins));
 

@@ -145,7 +145,9 @@ namespace Level.Dialogs
             _dialogsQueue.Dequeue();
             if (_dialogsQueue.Count > 0)
             {
-                ShowDialog(_dialogsQueue.Dequeue());
+                var waiting = _dialogsQueue.ToArray();
+                _dialogsQueue.Clear();
+                foreach (var dialog in waiting) ShowDialog(dialog);
                 return;
             }
 
