@@ -7,5 +7,10 @@ public class MetaSprites : MonoBehaviour
     [SerializeField] private List<GameObject> _sprites;
     private void OnEnable()
     {
+        int level = ResourceMarket.GetPersistentResource(_name);
+        for (int i = 0; i < _sprites.Count; i++)
+        {
+            _sprites[i].SetActive(i == level);
+        }
     }
 }

@@ -18,8 +18,11 @@ public class Stated3DObject : MonoBehaviour
 
     public void CheckState(string stateName)
     {
+        int index = System.Array.IndexOf(states, stateName);
+        bool chosen = index >= 0 && (mask & (1 << index)) != 0;
         foreach (var item in _targetObjects)
         {
+            item.SetActive(chosen);
         }
     }
 }

@@ -318,8 +318,16 @@ namespace Program.Tests
                 var dozer = Scenes.LevelObject("Dozer", new Vector3(35, 0, 0), "Work 2", new[] { Scenes.State("Work 2") });
                 Work(dozer.gameObject, 1f, "Work 2", Scenes.Amount(scrap, 7)).gameObject.AddComponent<MetaProductionIncrease_Dozer>();
                 Scenes.Add<MetaRewardIncrease>("Meta rewards");
+                foreach (var upgrade in new[] { "MetaShip", "MetaSign" })
+                {
+                    var sprites = Scenes.Obj(upgrade + " sprites", null, false);
+                    Scenes.Set(sprites.AddComponent<MetaSprites>(), "_name", upgrade);
+                    Scenes.Set(sprites.GetComponent<MetaSprites>(), "_sprites", Enumerable.Range(0, 3).Select(i => Scenes.Obj(upgrade + " level " + i, sprites.transform)).ToList());
+                    sprites.SetActive(true);
+                }
             });
             Game.Run(0.1f);
+            Assert.Equal(new[] { "MetaShip level 1", "MetaSign level 2" }, Game.Active.Select(go => go.name).Where(name => name.Contains(" level ")));
             Assert.Equal(14, Game.Find<WorkComponent>("Wreck").GetResourcesForWorker("Destroy").Single().Count);
             Assert.Equal(25, Game.Find<WorkComponent>("Dozer").GetResourcesForWorker("Work 2").Single().Count);
 
@@ -410,11 +418,17 @@ namespace Program.Tests
                     body.AddComponent<Animator>();
                     body.AddComponent<Rotator>();
                     body.AddComponent<Stated3DObjectsGroup>();
-                    Scenes.Set(body.AddComponent<Stated3DObject>(), "_targetObjects", new List<GameObject>());
+                    var tool = new GameObject("Tool");
+                    tool.transform.SetParent(body.transform, false);
+                    var stated = body.AddComponent<Stated3DObject>();
+                    Scenes.Set(stated, "_targetObjects", new List<GameObject> { tool });
+                    Scenes.Set(stated, "states", new[] { "Idle", "Work" });
+                    Scenes.Set(stated, "mask", 2);
                 });
+                LevelObjectState Animated(string name) => Scenes.Value<LevelObjectState>(("_name", name), ("_animatorStateName", name));
                 foreach (var name in new[] { "Medic", "Dog" })
                 {
-                    var unit = Scenes.LevelObject(name, new Vector3(2, 2, 0), "Idle", new[] { Scenes.State("Idle") });
+                    var unit = Scenes.LevelObject(name, new Vector3(2, 2, 0), "Idle", new[] { Animated("Idle"), Animated("Work") });
                     var sprite = Scenes.Add<SpriteRenderer>(name + " view");
                     sprite.color = Color.clear;
                     var rendered = sprite.gameObject.AddComponent<RenderedUnit>();
@@ -436,6 +450,12 @@ namespace Program.Tests
                 Assert.Same(Game.Find<LevelObject>(name), Field<LevelObject>(animator.GetComponent<Stated3DObjectsGroup>(), "_levelObject"));
             }
             Assert.True(Game.Find<RendererCamera>("RendererCamera 3").IsFree);
+
+            // The tool is out in the state its mask chooses (the second, Work).
+            var tool = Field<List<GameObject>>(Game.Find<RenderedUnit>("Medic view").Animator3D.GetComponent<Stated3DObject>(), "_targetObjects")[0];
+            Assert.False(tool.activeSelf);
+            Game.Find<LevelObject>("Medic").CurrentStateName = "Work";
+            Assert.True(tool.activeSelf);
         }
 
         [Fact]

@@ -2,18 +2,18 @@ using Belmera.Common.Events;
 
 namespace Belmera.Game.LevelObject
 {
-    // StateChanged, STATE_CHANGED and StateEvent are one event; WORKED and TaskFinished are both
-    // raised when work on the object ends.
+    // StateChanged, STATE_CHANGED, StateEvent and HasNewProblem are one event, raised whenever a
+    // state is set; WORKED and TaskFinished are both raised when work on the object ends.
     public enum LevelObjectEventType
     {
         StateChanged,
         STATE_CHANGED = StateChanged,
         StateEvent = StateChanged,
+        HasNewProblem = StateChanged,
         WORKED,
         TaskFinished,
         LevelObjectInited,
         SelectionEvent,
-        HasNewProblem,
         Removed
     }
 
