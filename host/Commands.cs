@@ -112,7 +112,8 @@ namespace Host
             Engine.Step(1f / 60);
         }
 
-        private static IEnumerable<GameObject> Active() => Engine.Objects.Where(go => go.activeInHierarchy).ToList();
+        // What is on screen: active, and not moved beyond the screen's right edge.
+        private static IEnumerable<GameObject> Active() => Engine.Objects.Where(go => go.activeInHierarchy && go.transform.position.x <= Screen.width).ToList();
 
         // The object with that name, else a button showing a picture of that name.
         private void OnObject(string name, Action<GameObject> action)

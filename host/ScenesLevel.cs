@@ -88,6 +88,7 @@ namespace Host
             var config = Asset<EmergencyCrewLevelConfig>("Level " + number + " config",
                 ("_resources", new List<ResourceValue> { Amount(money, 0), Amount(debris, 0), Amount(briefingRead, 0) }),
                 ("_restrictedTasks", new List<Task> { demolish }),
+                ("_levelStartTrigger", Asset<ResourceValueTrigger>("Briefing read", ("_resource", briefingRead), ("_resourceCount", 1f))),
                 ("_levelPrefixKey", "level"),
                 ("_levelNum", number.ToString()),
                 ("_threeStarsTime", 60f),

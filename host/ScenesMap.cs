@@ -23,7 +23,7 @@ namespace Host
             Button("Scroll up", map.transform, scroll.ScrollUp);
             Button("Scroll down", map.transform, scroll.ScrollDown);
 
-            var selector = Image("Hover selector", scrollRect.transform);
+            var selector = Picture("Hover selector", scrollRect.transform, "selector");
             selector.gameObject.SetActive(false);
             var buttons = new List<LevelButton>();
             for (int i = 1; i <= 10; i++)
@@ -89,11 +89,11 @@ namespace Host
         {
             var panel = Obj("Meta shop panel", parent, false);
             var shop = panel.AddComponent<MetaShop>();
-            var starCount = Add<TMPro.TextMeshProUGUI>("Meta money", panel.transform).gameObject.AddComponent<StarCount>();
-            Set(shop, "_starCount", starCount);
-
+            // The tutorial first: it tops up the meta money before StarCount shows it.
             var tutorialObject = Obj("Meta shop tutorial", panel.transform);
             var tutorial = tutorialObject.AddComponent<MetaShopTutorial>();
+            var starCount = Add<TMPro.TextMeshProUGUI>("Meta money", panel.transform).gameObject.AddComponent<StarCount>();
+            Set(shop, "_starCount", starCount);
 
             var titles = new[] { "MEDIC", "DOG", "RESCUER", "FIREMAN", "POLICEMAN", "DOZER", "HELI", "SIGN", "SHIP", "TRUCK", "RANGER" };
             var items = new List<MetaItem>();
@@ -116,7 +116,9 @@ namespace Host
                 positions.Add(Obj(titles[i] + " window position", itemButton.transform).transform);
             }
 
+            // Off screen, where MoveWindow puts it, until an item is chosen.
             var window = Obj("Upgrade window", panel.transform).transform;
+            window.position = Vector3.right * 5000;
             Set(shop, "_window", window);
             Set(shop, "_positions", positions.ToArray());
             Set(shop, "_titles", titles);
@@ -135,7 +137,12 @@ namespace Host
             Set(tutorial, "text", Text("Meta shop tutorial text", tutorialWindow.transform));
             Button("Next", tutorialWindow.transform, tutorial.NextButton, "next");
             Set(tutorial, "window", tutorialWindow);
-            Set(tutorial, "arrows", Enumerable.Range(1, 5).Select(i => Obj("Meta shop arrow " + i, tutorialObject.transform, false)).ToArray());
+            var arrows = Enumerable.Range(1, 5).Select(i => Picture("Meta shop arrow " + i, tutorialObject.transform, "arrow").gameObject).ToArray();
+            foreach (var shopArrow in arrows)
+            {
+                shopArrow.SetActive(false);
+            }
+            Set(tutorial, "arrows", arrows);
             Set(tutorial, "tutorMap", metaMapTutorial);
             Set(tutorial, "rescuerTransform", items[2].transform as RectTransform);
             Set(tutorial, "buyWindowTransform", window as RectTransform);

@@ -22,7 +22,7 @@ namespace Program.Tests
             Assert.True(Cheats.Enabled);
 
             Game.Do("click Skip", "wait 1");
-            Assert.Equal(((RectTransform)Game.Find("Splash").transform).rect.width, logo.rectTransform.sizeDelta.x);
+            Assert.Equal(new Vector2(1024, 768), logo.rectTransform.sizeDelta);
             Assert.Equal("Start", Game.Scene);
             // The logo skipped to keeps its 5 s.
             Game.Run(3.5f);

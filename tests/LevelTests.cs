@@ -107,14 +107,17 @@ namespace Program.Tests
             Game.Run(0.3f);
             Assert.False(CurrentLevel.Started);
             Assert.False(Game.Shown("Briefing panel"));
-            Game.Run(0.8f);
-            Assert.True(CurrentLevel.Started);
+            // The level starts when the briefing is closed; until then its clock stands still.
+            Game.Run(1.5f);
+            Assert.False(CurrentLevel.Started);
+            Assert.Equal(0, CurrentLevel.CurrentLevelTime);
             Assert.Equal("Level 1", Game.Text("Briefing title"));
             Assert.Equal("Earn coins", Game.Text("Briefing goal text 1"));
             Assert.Equal("Collect debris", Game.Text("Briefing goal text 2"));
             Assert.Equal("1", Game.Text("Level number text"));
             Assert.Equal(new[] { "Earn coins (0 / 10)", "Collect debris (0 / 5)" }, Texts("Goal text"));
             Game.Do("click Start", "wait 0.2");
+            Assert.True(CurrentLevel.Started);
             Assert.False(Game.Shown("Briefing panel"));
             Assert.Equal(1, Count("Briefing"));
             Assert.False(Game.Shown("Dialog window"));

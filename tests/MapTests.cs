@@ -43,6 +43,7 @@ namespace Program.Tests
 
             Game.Do("hover Level 2");
             Assert.Equal(Game.Find("Level 2").transform.position, Game.Find("Hover selector").transform.position);
+            Assert.Contains("image Hover selector (picture: selector)", Game.Screen());
             Game.Do("leave Level 2");
             Assert.False(Game.Shown("Hover selector"));
 
@@ -106,14 +107,14 @@ namespace Program.Tests
         {
             Game.Start();
             Game.Profile.GetLevelResult("Level 10").Complete = true;
-            Game.Profile.Stars = 4;
             Game.Open("Map");
             Game.Run(1);
-            Game.Do("click Meta shop");
-            Assert.Equal("400", Game.Text("Meta money"));
-            Assert.Equal(0, Game.Profile.Stars);
+            // With no stars, the tutorial gives 300; the upgrade window waits off screen.
+            Game.Do("click Meta shop", "click Buy");
+            Assert.Equal("300", Game.Text("Meta money"));
             Assert.Equal(Text("meta_t1"), Game.Text("Meta shop tutorial text"));
-            Assert.True(Game.Shown("Meta shop arrow 1"));
+            Assert.Contains("image Meta shop arrow 1 (picture: arrow)", Game.Screen());
+            Assert.DoesNotContain("button Buy", Game.Screen());
 
             Game.Do("click Next", "click MetaRescuer");
             Assert.Equal(Text("meta_t3"), Game.Text("Meta shop tutorial text"));
@@ -122,23 +123,30 @@ namespace Program.Tests
             Assert.Equal("Rescuers run faster (level 1).", Game.Text("Upgrade description"));
             Assert.Equal("Price: 100", Game.Text("Upgrade price"));
             Assert.True(Game.Find<Button>("Buy").interactable);
+            Assert.Equal(0, ResourceMarket.GetPersistentResource("MetaRescuer"));
 
             Game.Do("click Next", "click Buy");
             Assert.Equal(1, ResourceMarket.GetPersistentResource("MetaRescuer"));
-            Assert.Equal("300", Game.Text("Meta money"));
+            Assert.Equal("200", Game.Text("Meta money"));
             Assert.Equal("Rescuer level 2", Game.Text("Upgrade name"));
             Assert.Equal("Price: 200", Game.Text("Upgrade price"));
             Assert.Equal(Text("meta_t5"), Game.Text("Meta shop tutorial text"));
             Game.Do("click Next");
             Assert.False(Game.Shown("Meta shop tutorial window"));
 
-            // 300 buys level 2 (200), then level 3 (300) is out of reach.
+            // 200 buys level 2 (200), then level 3 (300) is out of reach; Cancel moves the window away.
             Game.Do("click Buy");
             Assert.Equal(2, ResourceMarket.GetPersistentResource("MetaRescuer"));
-            Assert.Equal("100", Game.Text("Meta money"));
+            Assert.Equal("0", Game.Text("Meta money"));
             Assert.False(Game.Find<Button>("Buy").interactable);
+            Game.Do("click Close upgrade");
+            Assert.DoesNotContain("button Buy", Game.Screen());
 
+            // Stars earned since are worth 100 each when the shop opens again.
+            Game.Profile.Stars = 4;
             Game.Do("click Back", "click Meta shop");
+            Assert.Equal("400", Game.Text("Meta money"));
+            Assert.Equal(0, Game.Profile.Stars);
             Assert.False(Game.Shown("Meta shop tutorial window"));
         }
 
