@@ -30,7 +30,7 @@ namespace Program.Tests
         {
             Game.Start();
             Open("Component test", extra);
-            Game.Do("wait 1.1", "click Start", "wait 0.6", "click Continue");
+            CloseBriefing();
         }
 
         // A state the object's WorkComponent works in by itself, then goes on to next.
@@ -381,7 +381,7 @@ namespace Program.Tests
                 Built("B").AddComponent<SiblingIndex>();
                 Scenes.Text("Sign", Scenes.Canvas("Signs").transform, "two_lines");
             });
-            Game.Do("wait 1.1", "click Start", "wait 0.6", "click Continue");
+            CloseBriefing();
             Assert.Equal("Fire\nWater", Game.Text("Sign"));
             Assert.Null(Game.Find<RandomizedAnimationStart>("Still picture"));
             Assert.False(Game.Shown("Collector"));

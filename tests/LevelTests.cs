@@ -92,6 +92,12 @@ namespace Program.Tests
             {
                 Open("Test level", extra, number);
             }
+            CloseBriefing(readDialog);
+        }
+
+        // The level starts when its briefing is closed; the first dialog follows.
+        internal static void CloseBriefing(bool readDialog = true)
+        {
             Game.Do("wait 1.1", "click Start", "wait 0.6");
             if (readDialog)
             {
@@ -326,7 +332,7 @@ namespace Program.Tests
             Game.Profile.SavePersistentResourceCount("MetaRescuer", 1);
             Open("Test level", () => Scenes.Set(Scenes.Add<MetaWorkerSpeedIncrease>("Meta upgrades"), "_rescuer1",
                 Scenes.Asset<Belmera.Game.Bonuses.LevelObjectBonuses.Speed.RunnerSpeedBonus>("Rescuer I", ("_multiplier", 1.5f))));
-            Game.Do("wait 1.1", "click Start", "wait 0.6", "click Continue");
+            CloseBriefing();
             var agent = Game.Find<NavGraphAgent>("Rescuer 1");
             Assert.Equal(1.5f, agent.SpeedBonus);
 
@@ -464,7 +470,7 @@ namespace Program.Tests
                     Scenes.Set(popup, "speed", 1000f);
                     Scenes.Set(popup, "sprites", Enum.GetValues(typeof(Achievements)).Cast<Achievements>().Select(a => Scenes.Icon(a.ToString())).ToArray());
                 });
-                Game.Do("wait 1.1", "click Start", "wait 0.6", "click Continue");
+                CloseBriefing();
                 var popupPosition = (RectTransform)Game.Find("Achievement popup").transform;
                 Game.Do("click Fire", "click Rubble", "click Clear rubble", "wait 7.8");
                 Assert.Equal(new[] { Achievements.achievement_20fire }, completed);
@@ -487,7 +493,8 @@ namespace Program.Tests
 
                 // Once complete, an achievement is not completed again.
                 Game.Open("Level 1");
-                Game.Do("wait 1.1", "click Start", "wait 0.6", "click Continue", "click Fire", "wait 7.5");
+                CloseBriefing();
+                Game.Do("click Fire", "wait 7.5");
                 Assert.Equal(21, Game.Profile.PutOutFiresCount);
                 Assert.Equal(2, completed.Count);
                 Game.Restart();

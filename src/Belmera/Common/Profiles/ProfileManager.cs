@@ -36,10 +36,7 @@ namespace Belmera.Common.Profiles
         public void SetActiveProfile<T>(string name) where T : PlayerProfile, new()
         {
             Load(typeof(T));
-            if (_activeProfile != null)
-            {
-                Save();
-            }
+            Save();
             _activeProfile = _profiles.Find(p => p.PlayerName == name);
             if (_activeProfile == null)
             {
@@ -63,10 +60,7 @@ namespace Belmera.Common.Profiles
 
         private void OnApplicationQuit()
         {
-            if (_activeProfile != null)
-            {
-                Save();
-            }
+            Save();
         }
 
         private static string GetProfileFile(string name)
@@ -74,8 +68,13 @@ namespace Belmera.Common.Profiles
             return Path.Combine(ProfilesPath, "profile_" + Convert.ToHexString(Encoding.UTF8.GetBytes(name)) + ".xml");
         }
 
+        // Writes the active profile, if there is one.
         private void Save()
         {
+            if (_activeProfile == null)
+            {
+                return;
+            }
             Directory.CreateDirectory(ProfilesPath);
             using (FileStream stream = File.Create(GetProfileFile(_activeProfile.PlayerName)))
             {
