@@ -141,8 +141,8 @@ namespace Program.Tests
                 dialogs.Add(Scenes.Value<Dialog>(("_text", "goal_money"), ("nameUnit", "dialog_chief"), ("_trigger", dialogs[1].Trigger)));
                 dialogs.Add(Scenes.Value<Dialog>(("_text", "goal_debris"), ("nameUnit", "dialog_chief"), ("_trigger", dialogs[1].Trigger)));
             });
-            var shown = new List<int>();
-            Listen<DialogEvent>(e => shown.Add(e.EventSubtype == DialogEventType.Show ? e.Target : -1));
+            var shown = new List<(DialogEventType, int)>();
+            Listen<DialogEvent>(e => shown.Add((e.EventSubtype, e.Target)));
             Assert.Equal("Chief", Game.Text("Dialog left name"));
             Assert.False(CurrentLevel.Started);
             float time = CurrentLevel.CurrentLevelTime;
@@ -158,7 +158,8 @@ namespace Program.Tests
             Assert.Equal("The fire is out. Now clear the rubble.", Game.Text("Dialog right text"));
             Assert.False(CurrentLevel.Started);
             Game.Do("click Continue", "click Continue", "click Continue");
-            Assert.Equal(new[] { -1, 1, -1, 2, -1, 3, -1 }, shown);
+            var (show, hide) = (DialogEventType.Show, DialogEventType.Hide);
+            Assert.Equal(new[] { (hide, 0), (show, 1), (hide, 1), (show, 2), (hide, 2), (show, 3), (hide, 3) }, shown);
             Assert.False(Game.Shown("Dialog window"));
             Assert.True(CurrentLevel.Started);
         }

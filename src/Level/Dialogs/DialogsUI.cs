@@ -79,8 +79,7 @@ namespace Level.Dialogs
                 if (((object)levelConditionEvent.Target) == dialog && !_showedDialogs.Contains(dialog) &&
                     !_dialogsQueue.Contains(dialog))
                 {
-                    _dialogIndex = SceneSingleton<Belmera.Game.Level.Level>.Instance.LevelConfig.Dialogs.ToList().IndexOf(dialog);
-                    if (_dialogIndex == 0)
+                    if (SceneSingleton<Belmera.Game.Level.Level>.Instance.LevelConfig.Dialogs.ToList().IndexOf(dialog) == 0)
                     {
                         StartCoroutine(Show(dialog));
                     }
