@@ -112,8 +112,12 @@ namespace Host
             Engine.Step(1f / 60);
         }
 
-        // What is on screen: active, and not moved beyond the screen's right edge.
-        private static IEnumerable<GameObject> Active() => Engine.Objects.Where(go => go.activeInHierarchy && go.transform.position.x <= Screen.width).ToList();
+        // What is on screen: active, and not drawn beyond the screen's right edge.
+        private static IEnumerable<GameObject> Active() => Engine.Objects.Where(go => go.activeInHierarchy && ScreenX(go) <= Screen.width).ToList();
+
+        // A UI object's pixel x; a world object's as the main camera draws it.
+        private static float ScreenX(GameObject go) =>
+            go.transform is RectTransform || Camera.main == null ? go.transform.position.x : Camera.main.WorldToScreenPoint(go.transform.position).x;
 
         // The object with that name, else a button showing a picture of that name.
         private void OnObject(string name, Action<GameObject> action)

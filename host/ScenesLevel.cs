@@ -111,7 +111,9 @@ namespace Host
                 ("_setting", Setting.Setting1),
                 ("_chapter", 1));
 
-            Add<Camera>("Main Camera").gameObject.tag = "MainCamera";
+            var camera = Add<Camera>("Main Camera");
+            camera.gameObject.tag = "MainCamera";
+            camera.transform.position = new Vector3(7.5f, 2.5f, -10);
             Add<SceneLoader>("Scene loader");
 
             var graph = Obj("NavGraph");
@@ -205,7 +207,11 @@ namespace Host
             Set(tooltip, "_text", Text("Tooltip text", tooltipPanel.transform));
 
             var blockedPath = Add<BlockedPathDrawer>("Blocked path", canvas);
-            GameObject Dot(string name) => Prefab(name, go => go.AddComponent<CachablePrefab>());
+            GameObject Dot(string name) => Prefab(name, go =>
+            {
+                go.AddComponent<CachablePrefab>();
+                go.AddComponent<Image>().sprite = Icon("dot");
+            });
             Set(blockedPath, "_blockedIcon", Dot("Blocked way"));
             Set(blockedPath, "_crossIcon", Dot("Blocked way start"));
             Set(blockedPath, "_freeIcon", Dot("Free way"));

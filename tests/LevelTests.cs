@@ -208,7 +208,7 @@ namespace Program.Tests
 
             // The house is behind a blocked road: a trail of free dots, a cross, then blocked dots.
             Game.Do("click House");
-            Assert.Equal("There is no way there.", Game.Text("Tooltip text"));
+            Assert.Contains("text Tooltip text: There is no way there.", Game.Screen());
             var trail = Game.Find("Blocked path").transform;
             var dots = new List<string>();
             for (int i = 0; i < 240; i++)
@@ -233,8 +233,10 @@ namespace Program.Tests
             Assert.Equal("Blocked", State("Rubble"));
             Assert.Equal("RunToBase", State("Rescuer 1"));
 
-            Game.Do("click Fire", "click Fire");
-            Assert.Equal("No free workers.", Game.Text("Tooltip text"));
+            // In a window the tooltip is still drawn over the fire, on the smaller screen.
+            Game.Do("click Menu", "click Options", "set Fullscreen off", "click Close", "click Resume", "click Fire", "click Fire");
+            Assert.Equal(1365, UnityEngine.Screen.width);
+            Assert.Contains("text Tooltip text: No free workers.", Game.Screen());
             Assert.Equal(new[] { "Money", "Rescuer", "menu Fire" }, refused);
         }
 

@@ -13,8 +13,14 @@ namespace UnityEngine
 
         public RenderTexture targetTexture { get; set; }
 
-        // A fixed plain projection: 100 pixels per unit, the origin at the centre of a 1920x1080 screen.
-        public Vector3 WorldToScreenPoint(Vector3 position) => new Vector3(position.x * 100 + 960, position.y * 100 + 540, position.z);
+        // An orthographic camera of Unity's default size: 10 units of view height on the whole screen,
+        // the camera's position at the screen's centre.
+        public Vector3 WorldToScreenPoint(Vector3 position)
+        {
+            float pixelsPerUnit = Screen.height / 10f;
+            var offset = position - transform.position;
+            return new Vector3(offset.x * pixelsPerUnit + Screen.width / 2f, offset.y * pixelsPerUnit + Screen.height / 2f, offset.z);
+        }
     }
 
     public class Texture : Object
