@@ -113,11 +113,15 @@ namespace Host
         }
 
         // What is on screen: active, and not drawn beyond the screen's right edge.
-        private static IEnumerable<GameObject> Active() => Engine.Objects.Where(go => go.activeInHierarchy && ScreenX(go) <= Screen.width).ToList();
+        private static IEnumerable<GameObject> Active()
+        {
+            var camera = Camera.main;
+            return Engine.Objects.Where(go => go.activeInHierarchy && ScreenX(go, camera) <= Screen.width).ToList();
+        }
 
-        // A UI object's pixel x; a world object's as the main camera draws it.
-        private static float ScreenX(GameObject go) =>
-            go.transform is RectTransform || Camera.main == null ? go.transform.position.x : Camera.main.WorldToScreenPoint(go.transform.position).x;
+        // A UI object's pixel x; a world object's as the camera draws it.
+        private static float ScreenX(GameObject go, Camera camera) =>
+            go.transform is RectTransform || camera == null ? go.transform.position.x : camera.WorldToScreenPoint(go.transform.position).x;
 
         // The object with that name, else a button showing a picture of that name.
         private void OnObject(string name, Action<GameObject> action)
