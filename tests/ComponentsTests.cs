@@ -199,9 +199,13 @@ namespace Program.Tests
                 region.isTrigger = true;
                 region.points = new[] { new Vector2(4, 4), new Vector2(6, 4), new Vector2(6, 6), new Vector2(4, 6) };
                 var slope = Scenes.LevelObject("Slope", new Vector3(40, 0, 0), "Waiting", new[] { Scenes.State("Waiting"), Scenes.State("Avalanching") });
-                var crate = Scenes.Obj("Crate");
-                crate.transform.position = new Vector3(41, 0, 0);
-                Scenes.Set(slope.gameObject.AddComponent<Avalanche>(), "crates", new[] { crate });
+                var crates = Enumerable.Range(41, 5).Select(x =>
+                {
+                    var crate = Scenes.Obj("Crate");
+                    crate.transform.position = new Vector3(x, 0, 0);
+                    return crate;
+                }).ToArray();
+                Scenes.Set(slope.gameObject.AddComponent<Avalanche>(), "crates", crates);
                 Scenes.Set(slope.GetComponent<Avalanche>(), "cratesPrefab", Scenes.Prefab("Snowed crate", go => { }));
 
                 var hiker = Walker(Scenes.Obj("Hiker"), new Vector3(70, 0, 0));
@@ -247,7 +251,7 @@ namespace Program.Tests
             Assert.True(Game.Shown("Crate"));
             Game.Run(15);
             Assert.False(Game.Shown("Crate"));
-            Assert.True(Game.Shown("Snowed crate(Clone)"));
+            Assert.Equal(5, Game.Active.Count(go => go.name == "Snowed crate(Clone)"));
             Assert.Equal("Waiting", State("Slope"));
 
             var hiker = Game.Find("Hiker");

@@ -228,6 +228,13 @@ namespace Program.Tests
             Assert.Equal(1f, rescuer.SpeedBonus);
             Game.Run(1);
             Assert.False(button.interactable);
+
+            // Game time is already scaled: at double speed the 20 s cooldown takes 10 s.
+            Time.timeScale = 2;
+            Game.Run(6);
+            Assert.False(button.interactable);
+            Game.Run(4.5f);
+            Assert.True(button.interactable);
         }
 
         [Fact]

@@ -409,6 +409,14 @@ namespace Program.Tests
             Assert.Equal("Initial", State("Gate"));
             Assert.False(Game.Shown("Gate blocker"));
             Assert.Equal(0, Game.Profile.GetPersistentResourceCount("tutorial"));
+
+            // Turned off while its text stops the time: the time runs and the fire takes a task.
+            Play(tutorial: true);
+            Game.Run(0.5f);
+            Assert.Equal(0f, Time.timeScale);
+            Game.Do("click Menu", "click Options", "set Tutorial off", "click Close", "wait 0.3", "click Resume", "wait 0.3", "click Fire", "wait 1");
+            Assert.Equal(1f, Time.timeScale);
+            Assert.NotEqual("AtBase", State("Rescuer 1"));
         }
 
         [Fact]

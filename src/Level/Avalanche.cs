@@ -17,17 +17,18 @@ namespace Level
         [SerializeField] private GameObject cratesPrefab;
 
         private LevelObject _levelObject;
-        private GameObject[] newCrates = new GameObject[4];
+        private GameObject[] newCrates;
         
         private void OnEnable()
         {
             _levelObject = GetComponent<LevelObject>();
+            newCrates = new GameObject[crates.Length];
             Belmera.Utils.Singleton.SceneSingleton<EventManager>.Instance.AddEventListener<LevelObjectEvent>(OnEvent);
         }
 
         private void OnDisable()
         {
-            Belmera.Utils.Singleton.SceneSingleton<EventManager>.Instance.RemoveEventListener<LevelObjectEvent>(OnEvent);
+            Belmera.Utils.Singleton.SceneSingleton<EventManager>.Instance?.RemoveEventListener<LevelObjectEvent>(OnEvent);
         }
 
         private void OnEvent(LevelObjectEvent e)

@@ -12,6 +12,9 @@ namespace Level {
 
 		private void OnEnable() {
 			_levelGoalCachable = _levelGoal.GetComponent<CachablePrefab>();
+			foreach (var goal in _container.GetComponentsInChildren<CachablePrefab>()) {
+				SceneSingleton<PrefabsCache>.Instance.FreeCachedInstance(goal);
+			}
 			
 			foreach (var condition in SceneSingleton<Belmera.Game.Level.Level>.Instance.LevelConfig.WinConditions) {
 				var instance = SceneSingleton<PrefabsCache>.Instance.GetCachedInstanceForPrefab(_levelGoalCachable);

@@ -31,7 +31,7 @@ namespace Level {
 		}
 		private void OnDisable() {
 			SceneSingleton<EventManager>.Instance?.RemoveEventListener<TriggerHandlerEvent>(OnTriggerEvent);
-			
+			StopAllCoroutines();
 		}
 
 		private void Update()

@@ -77,12 +77,12 @@ namespace UnityEngine
 
         public T[] GetComponents<T>() => _components.OfType<T>().ToArray();
 
-        // This object's components, then its children's depth first (inactive children only if asked).
+        // This object's components, then its children's depth first (inactive objects only if asked).
         public T GetComponentInChildren<T>(bool includeInactive = false) => GetComponentsInChildren<T>(includeInactive).FirstOrDefault();
 
         public T[] GetComponentsInChildren<T>(bool includeInactive = false)
         {
-            var found = new List<T>(_components.OfType<T>());
+            var found = new List<T>(includeInactive || activeInHierarchy ? _components.OfType<T>() : Enumerable.Empty<T>());
             foreach (var child in _transform._children)
             {
                 if (includeInactive || child._gameObject.activeInHierarchy)

@@ -48,6 +48,7 @@ namespace Level.Bonuses
             if (((EmergencyCrewLevelConfig)SceneSingleton<Belmera.Game.Level.Level>.Instance.LevelConfig).RestrictedBonuses.Contains(_bonus))
             {
                 gameObject.SetActive(false);
+                return;
             }
             else
             {
@@ -108,7 +109,7 @@ namespace Level.Bonuses
                 return;
             }
 
-            _currentCooldown += Time.deltaTime * Time.timeScale;
+            _currentCooldown += Time.deltaTime;
             if (_bonusActive)
             {
                 _image.fillAmount = _currentCooldown / _bonus.Duration;

@@ -66,8 +66,8 @@ namespace Level.ContextMenu
             spriteState = _button.spriteState;
             _button.transition = Selectable.Transition.SpriteSwap;
             spriteState.highlightedSprite = sprite[0];
-            spriteState.pressedSprite = sprite[1];
-            spriteState.selectedSprite = sprite[2];
+            spriteState.pressedSprite = sprite[2];
+            spriteState.selectedSprite = sprite[1];
             _button.spriteState = spriteState;
             _button.image.sprite = sprite[1];
         }

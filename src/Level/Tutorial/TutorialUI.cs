@@ -92,6 +92,12 @@ namespace Level.Tutorial
                 gameObject.SetActive(false);
                 StopAllCoroutines();
                 isOpen = false;
+                Time.timeScale = 1f;
+                if (isStartTutorial)
+                {
+                    isStartTutorial = false;
+                    Belmera.Game.Level.Level.Instance.IgnoreMouse = false;
+                }
                 EventManager.Instance.DispatchEvent(new TutorialChangeEvent(TutorialChangeEventType.OFF));
             }
         }
@@ -360,7 +366,7 @@ namespace Level.Tutorial
             _restrictedTasks = null;
             _prohibitedTasks = null;
             _window.gameObject.SetActive(false);
-            _window.gameObject.GetComponentInChildren<Animator>().Play("HideTutorialWindow");
+            _window.gameObject.GetComponentInChildren<Animator>(true).Play("HideTutorialWindow");
 
             foreach (RectTransform arrow in _arrows)
             {
@@ -405,7 +411,7 @@ namespace Level.Tutorial
         {
             isStartTutorial = false;
             Belmera.Game.Level.Level.Instance.IgnoreMouse = false;
-            _window.gameObject.GetComponentInChildren<Animator>().Play("HideTutorialWindow");
+            _window.gameObject.GetComponentInChildren<Animator>(true).Play("HideTutorialWindow");
             _text.text = string.Empty;
             StartCoroutine(HideTutorialWindow());
             
@@ -553,8 +559,9 @@ namespace Level.Tutorial
         }
         private IEnumerator HideTutorialAfterTime(float waitTime)
         {
+            var tutorial = _currentTutorial;
             yield return new WaitForSecondsRealtime(waitTime);
-            HideTutorial();
+            if (_currentTutorial == tutorial) HideTutorial();
         }
         private void InitArrowsPositions(TagCollection tagCollection, Vector3 offset, Quaternion quaternion)
         {
