@@ -39,7 +39,7 @@ public class CircleLayoutGroup : MonoBehaviour
             if (btn.gameObject.activeSelf)
             {
                 Vector3 position = 
-                    Quaternion.AngleAxis(360 - shownBtnsCount * (360 / visibleButtons) + 90, Vector3.forward) * Vector3.right;
+                    Quaternion.AngleAxis(360 - shownBtnsCount * (360f / visibleButtons) + 90, Vector3.forward) * Vector3.right;
                 position.z = 0;
                 btn.localPosition = position * distanceFromCenter;
                 shownBtnsCount++;

@@ -89,7 +89,7 @@ public class LevelButton : LevelCheck, IPointerEnterHandler, IPointerExitHandler
     protected override void OnLevelUnlock(LevelUnlockEvent levelUnlockEvent = null)
     {
         char lastElelmentInNameSymbol = _levelScene.IndexOf(" ") != -1 ? ' ' : '_';
-        string buttonNum = _levelScene.Remove(0, _levelScene.IndexOf(lastElelmentInNameSymbol) + 1);
+        string buttonNum = _levelScene.Remove(0, _levelScene.LastIndexOf(lastElelmentInNameSymbol) + 1);
         GetComponentInChildren<TextMeshProUGUI>().SetText(buttonNum);
 
         if (!isActiveAndEnabled)

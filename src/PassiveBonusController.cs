@@ -58,7 +58,7 @@ public class PassiveBonusController : MonoBehaviour
             Debug.Log(bonuses[index].name + " activated!");
         }
         index = index + 2;
-        if (doubleBonus && index >= 0 && index < bonuses.Count)
+        if (doubleBonus && index >= 2 && index < bonuses.Count)
         {
             bonuses[index].Activate();
             Debug.Log(bonuses[index].name + " activated!");

@@ -58,6 +58,11 @@ public class PortalableUnit : MonoBehaviour
         SceneSingleton<EventManager>.Instance.AddEventListener<BonusEvent>(OnBonusEvent);
     }
 
+    private void OnDestroy()
+    {
+        SceneSingleton<EventManager>.Instance?.RemoveEventListener<BonusEvent>(OnBonusEvent);
+    }
+
     private void OnBonusEvent(BonusEvent obj)
     {
         if (!(obj.Target is RunnerSpeedBonus))
@@ -80,7 +85,7 @@ public class PortalableUnit : MonoBehaviour
                     State = UnitState.BoostedInPortal;
                     if (boostedSpeed == 0)
                     {
-                        boostedSpeed = agent.Speed;
+                        boostedSpeed = normalSpeed;
                     }
                     break;
             }

@@ -39,6 +39,10 @@ public class RenderedUnit : MonoBehaviour
         var mat = sprite.material;
 
         camera = FindObjectOfType<RendererCameraPool>().GetNextFreeCamera();
+        if (camera == null)
+        {
+            return;
+        }
         camera.gameObject.SetActive(true);
         var texture = camera.GetTexture();
         mat.SetTexture("RenTexture2D", texture);

@@ -25,6 +25,12 @@ public class ResourcesSoundPlayer : MonoBehaviour
         SceneSingleton<EventManager>.Instance.AddEventListener<ResourceValueEvent>(OnResources);
 	}
 
+    private void OnEnable()
+    {
+        if (sounds != null)
+            SceneSingleton<EventManager>.Instance.AddEventListener<ResourceValueEvent>(OnResources);
+    }
+
     private void OnDisable()
     {
         SceneSingleton<EventManager>.Instance?.RemoveEventListener<ResourceValueEvent>(OnResources);

@@ -1,6 +1,7 @@
 using System;
 using System.Collections;
 using System.Collections.Generic;
+using System.Globalization;
 using System.IO;
 using DG.Tweening;
 using Profile;
@@ -67,7 +68,7 @@ public class SplashManager : MonoBehaviour
         var reader = File.ReadAllLines(Path.Combine(logoPath, "config.csv"));
         foreach (var lineConfig in reader)
         {
-            if (lineConfig[0] == '#')
+            if (string.IsNullOrWhiteSpace(lineConfig) || lineConfig[0] == '#')
             {
                 continue;
             }
@@ -77,7 +78,7 @@ public class SplashManager : MonoBehaviour
             SplashImage sI = new SplashImage()
             {
                 ImageName = splashSettings[0],
-                Duration = float.Parse(splashSettings[1]),
+                Duration = float.Parse(splashSettings[1], CultureInfo.InvariantCulture),
                 Stretch = bool.Parse(splashSettings[2])
             };
             _splashes.Enqueue(sI);
@@ -89,7 +90,7 @@ public class SplashManager : MonoBehaviour
     {
         foreach (var splash in splashes)
         {
-            var localFile = new WWW("file://" + Path.Combine(logoPath, splash.ImageName));
+            using var localFile = new WWW("file://" + Path.Combine(logoPath, splash.ImageName));
             yield return localFile;
             var value = localFile.texture;
             splash.Image = Sprite.Create(value as Texture2D,new Rect(0, 0, value.width, value.height), Vector2.zero);

@@ -37,6 +37,12 @@ public class Stated3DObjectsGroup : MonoBehaviour
             item.CheckState(levelObject.CurrentState.AnimatorStateName);
         }
     }
+    private void OnEnable()
+    {
+        if (_statedObjects != null)
+            SceneSingleton<EventManager>.Instance.AddEventListener<LevelObjectEvent>(TriggeredEvent);
+    }
+
     private void OnDisable()
     {
         SceneSingleton<EventManager>.Instance?.RemoveEventListener<LevelObjectEvent>(TriggeredEvent);

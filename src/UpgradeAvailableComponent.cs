@@ -36,6 +36,7 @@ public class UpgradeAvailableComponent : MonoBehaviour
 	{
 		arrowSpriteRenderer.enabled = false;		
 		levelObject = GetComponent<LevelObject>();
+		UpdateState();
 		// An object spawned after the level started would never see LevelReady, so it has to
 		// initialise here.
 		if (SceneSingleton<Belmera.Game.Level.Level>.Instance.Started)
@@ -46,7 +47,6 @@ public class UpgradeAvailableComponent : MonoBehaviour
 		{
 			SceneSingleton<EventManager>.Instance.AddEventListener<LevelEvent>(OnLevelEvent);
 		}
-		UpdateState();
 	}
 
 	private void Init()
@@ -89,7 +89,10 @@ public class UpgradeAvailableComponent : MonoBehaviour
 
 				WorkComponent workComponent = this.GetComponent<WorkComponent>();
 				if (waterBase == null)
+				{
+					arrowSpriteRenderer.enabled = false;
 					return;
+				}
 
 				NavGraphPoint sarBasePoint = waterBase.GetComponent<NavGraphPoint>();
 
@@ -119,6 +122,10 @@ public class UpgradeAvailableComponent : MonoBehaviour
 				{
 					Debug.LogError("Error in CheckTaskAvailable " + gameObject.name, gameObject);
 				}
+			}
+			else
+			{
+				arrowSpriteRenderer.enabled = false;
 			}
 		}
 

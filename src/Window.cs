@@ -41,6 +41,8 @@ public class Window : MonoBehaviour
 
     private void OnDestroy()
     {
+        if (CurrentWindow != this)
+            return;
         _windowsStack?.Clear();
         CurrentWindow = null;
     }

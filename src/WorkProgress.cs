@@ -113,6 +113,10 @@ public class WorkProgress : MonoBehaviour
 			progressDrawer.RemoveBar(_workComponent.LevelObject);
 			_workComponent = null;
 		}
+		else
+		{
+			progressDrawer.RemoveBar(levelObject);
+		}
 
 		Destroy(gameObject);
 	}

@@ -1,3 +1,4 @@
+using System.Globalization;
 using System.IO;
 using Belmera.Common;
 using UnityEngine;
@@ -12,7 +13,10 @@ namespace Program.Tests
         [Fact]
         public void SplashShowsEachLogoAndAClickSkipsToTheNext()
         {
-            Game.Start(("logo/config.csv", "# file;seconds;stretch\nlogo.png;5;false\nlogo.png;5;true\n"),
+            // Seconds are written with a point whatever the machine's language.
+            var culture = CultureInfo.CurrentCulture;
+            CultureInfo.CurrentCulture = new CultureInfo("de-DE");
+            Game.Start(("logo/config.csv", "# file;seconds;stretch\nlogo.png;5;false\nlogo.png;5.0;true\n"),
                 ("Program_Data/StreamingAssets/EmergencyTeamWantsToCheat", ""));
             Game.Run(1);
             var logo = Game.Find<Image>("Logo");
@@ -29,6 +33,7 @@ namespace Program.Tests
             Assert.Equal(1, logo.color.a, 2);
             Game.Run(3.5f);
             Assert.Equal("Main", Game.Scene);
+            CultureInfo.CurrentCulture = culture;
         }
 
         // J02

@@ -367,6 +367,34 @@ namespace Program.Tests
             Assert.False(button.interactable);
             Game.Run(1.2f);
             Assert.True(button.interactable);
+
+            // A runner boosted inside a portal leaves it at its own speed, not the portal's.
+            var runner = Scenes.Obj("Runner");
+            runner.AddComponent<Animator>();
+            runner.AddComponent<NavGraphAgent>();
+            var portalable = runner.AddComponent<PortalableUnit>();
+            Game.Run(0.05f);
+            portalable.Enter();
+            Assert.Equal(8f, runner.GetComponent<NavGraphAgent>().Speed);
+            Game.Do("click Adrenaline");
+            portalable.Exit();
+            Assert.Equal(1f, runner.GetComponent<NavGraphAgent>().Speed);
+
+            // Dog upgrade level n turns on bonuses n - 1 and n + 1; level 0 none.
+            var dogBonuses = Enumerable.Range(0, 3).Select(i => Scenes.Asset<Bonus>("Dog " + i)).ToList();
+            var activated = new List<Bonus>();
+            Listen<BonusEvent>(e => activated.Add(e.Target));
+            var passive = Scenes.Obj("Passive bonuses", null, false).AddComponent<PassiveBonusController>();
+            foreach (var kind in new[] { "boat", "building", "dog", "emergency", "fireman", "heli", "medic", "obstacles", "police", "production", "truck" })
+            {
+                Scenes.Set(passive, kind + "Bonuses", kind == "dog" ? dogBonuses : new List<Bonus>());
+            }
+            passive.gameObject.SetActive(true);
+            Assert.Empty(activated);
+            passive.gameObject.SetActive(false);
+            Game.Profile.SavePersistentResourceCount("DogUpgrade", 1);
+            passive.gameObject.SetActive(true);
+            Assert.Equal(new[] { dogBonuses[0], dogBonuses[2] }, activated);
         }
 
         [Fact]

@@ -56,7 +56,7 @@ namespace UnityEngine
     }
 
     // Reads a local file at once; a PNG gives a Texture2D of the size in its header.
-    public sealed class WWW : YieldInstruction
+    public sealed class WWW : YieldInstruction, IDisposable
     {
         private readonly byte[] _bytes;
 
@@ -81,6 +81,11 @@ namespace UnityEngine
                 bool png = _bytes != null && _bytes.Length >= 24 && _bytes[1] == 'P' && _bytes[2] == 'N' && _bytes[3] == 'G';
                 return png ? new Texture2D(ReadInt(_bytes, 16), ReadInt(_bytes, 20)) : new Texture2D(8, 8);
             }
+        }
+
+        // Nothing native is held.
+        public void Dispose()
+        {
         }
 
         private static int ReadInt(byte[] b, int at) => (b[at] << 24) | (b[at + 1] << 16) | (b[at + 2] << 8) | b[at + 3];
