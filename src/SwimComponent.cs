@@ -40,7 +40,7 @@ public class SwimComponent : MonoBehaviour
         if (other.tag.Equals(waterTag))
         {
             animator.SetBool("Water", false);
-            if (audioSource != null && audioData != null)
+            if (audioSource != null || audioData != null)
             {
                 SceneSingleton<AudioManager>.Instance.StopSound(audioSource);
             }

@@ -371,14 +371,14 @@ namespace Program.Tests
             // A runner boosted inside a portal leaves it at its own speed, not the portal's.
             var runner = Scenes.Obj("Runner");
             runner.AddComponent<Animator>();
-            runner.AddComponent<NavGraphAgent>();
+            var runnerAgent = runner.AddComponent<NavGraphAgent>();
             var portalable = runner.AddComponent<PortalableUnit>();
             Game.Run(0.05f);
             portalable.Enter();
-            Assert.Equal(8f, runner.GetComponent<NavGraphAgent>().Speed);
+            Assert.Equal(8f, runnerAgent.Speed);
             Game.Do("click Adrenaline");
             portalable.Exit();
-            Assert.Equal(1f, runner.GetComponent<NavGraphAgent>().Speed);
+            Assert.Equal(1f, runnerAgent.Speed);
 
             // Dog upgrade level n turns on bonuses n - 1 and n + 1; level 0 none.
             var dogBonuses = Enumerable.Range(0, 3).Select(i => Scenes.Asset<Bonus>("Dog " + i)).ToList();
