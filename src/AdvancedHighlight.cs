@@ -82,14 +82,14 @@ public class AdvancedHighlight : Highlight
         {
             spriteRenderer.material = _advancedMaterial;
             var bounds = _boundingRenderer.bounds;
-            var bounds2 = spriteRenderer.bounds;
-            var tiling = new Vector2(bounds2.size.x / bounds.size.x, bounds2.size.y / bounds.size.y);
+            var spriteBounds = spriteRenderer.bounds;
+            var tiling = new Vector2(spriteBounds.size.x / bounds.size.x, spriteBounds.size.y / bounds.size.y);
             spriteRenderer.material.SetVector(Tiling, tiling);
             var offset = new Vector2();
             offset.x = (1 - tiling.x) / 2;
             offset.y = (1 - tiling.y) / 2;
-            offset.x -= (_boundingRenderer.bounds.center.x - bounds2.center.x) / bounds2.size.x * tiling.x;
-            offset.y -= (_boundingRenderer.bounds.center.y - bounds2.center.y) / bounds2.size.y * tiling.y;
+            offset.x -= (_boundingRenderer.bounds.center.x - spriteBounds.center.x) / spriteBounds.size.x * tiling.x;
+            offset.y -= (_boundingRenderer.bounds.center.y - spriteBounds.center.y) / spriteBounds.size.y * tiling.y;
             spriteRenderer.material.SetVector(Offset, offset);
             spriteRenderer.material.SetFloat(Opacity, _gradientOpacity);
             spriteRenderer.material.SetVector(GradientTiling, _gradientTiling);

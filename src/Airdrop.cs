@@ -15,25 +15,24 @@ public class Airdrop : TriggeredLevelObject
     private SpawnableObject spawnableObject;
     public void Spawn()
     {
-        int num = ResourceMarket.GetPersistentResource("MetaHeli");
-        GameObject gameObject = null;
-        switch (num) {
+        int heliLevel = ResourceMarket.GetPersistentResource("MetaHeli");
+        GameObject prefab;
+        switch (heliLevel) {
             case 1:
-                gameObject = foodPrefab15;
+                prefab = foodPrefab15;
                 break;
             case 2:
-                gameObject = foodPrefab20;
+                prefab = foodPrefab20;
                 break;
             case 3:
-                gameObject = foodPrefab25;
+                prefab = foodPrefab25;
                 break;
             default:
-                gameObject = foodPrefab;
+                prefab = foodPrefab;
                 break;
         }
-        GameObject gameObject2 = Object.Instantiate(gameObject, spawnPoint.position, Quaternion.identity);
-        spawnableObject = gameObject2.GetComponent<SpawnableObject>();
-        spawnableObject.DestroyHandler += new System.Action(OnObjectDestroyed);
+        spawnableObject = Object.Instantiate(prefab, spawnPoint.position, Quaternion.identity).GetComponent<SpawnableObject>();
+        spawnableObject.DestroyHandler += OnObjectDestroyed;
     }
 
     private System.Collections.IEnumerator WaitForAnimationEnding()
@@ -47,7 +46,7 @@ public class Airdrop : TriggeredLevelObject
 
     private void OnObjectDestroyed()
     {
-        spawnableObject.DestroyHandler -= new System.Action(OnObjectDestroyed);
+        spawnableObject.DestroyHandler -= OnObjectDestroyed;
         if (levelObject.CurrentStateName == "Idle")
         {
             levelObject.CurrentStateName = "Working";

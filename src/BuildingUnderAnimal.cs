@@ -24,17 +24,17 @@ public class BuildingUnderAnimal : MonoBehaviour
     {
         // позиция добычи питомца
         var allTaggedObjects = GameObject.FindGameObjectsWithTag("AnimalPoint").ToList();
-        allTaggedObjects.AddRange(GameObject.FindGameObjectsWithTag("AnimalPoint2").ToList());
-        allTaggedObjects.AddRange(GameObject.FindGameObjectsWithTag("AnimalPoint3").ToList());
+        allTaggedObjects.AddRange(GameObject.FindGameObjectsWithTag("AnimalPoint2"));
+        allTaggedObjects.AddRange(GameObject.FindGameObjectsWithTag("AnimalPoint3"));
         bool isBuildedInAnimalPoint = false;
-        foreach (var i in allTaggedObjects)
+        foreach (var point in allTaggedObjects)
         {
-            var distanceFromAnimalPoint = Vector2.Distance(transform.position, i.transform.position);
-            Debug.Log("Distance from AnimalPoint " + distanceFromAnimalPoint, i.gameObject);
+            var distanceFromAnimalPoint = Vector2.Distance(transform.position, point.transform.position);
+            Debug.Log("Distance from AnimalPoint " + distanceFromAnimalPoint, point);
             if (distanceFromAnimalPoint < 0.6f)
             {
                 isBuildedInAnimalPoint = true;
-                pointTag = i.tag;
+                pointTag = point.tag;
                 BuildedHandler?.Invoke(pointTag);
                 break;
             }

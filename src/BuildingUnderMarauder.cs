@@ -20,39 +20,33 @@ public class BuildingUnderMarauder : MonoBehaviour
     private string pointTag;
     private void Start()
     {
+        var allTaggedObjects = GameObject.FindGameObjectsWithTag("MarauderPoint").ToList();
+        allTaggedObjects.AddRange(GameObject.FindGameObjectsWithTag("MarauderPoint2"));
+        allTaggedObjects.AddRange(GameObject.FindGameObjectsWithTag("MarauderPoint3"));
+        bool isBuildedInMarauderPoint = false;
+        foreach (var point in allTaggedObjects)
         {
-            var allTaggedObjects = GameObject.FindGameObjectsWithTag("MarauderPoint").ToList();
-            allTaggedObjects.AddRange(GameObject.FindGameObjectsWithTag("MarauderPoint2").ToList());
-            allTaggedObjects.AddRange(GameObject.FindGameObjectsWithTag("MarauderPoint3").ToList());
-            bool isBuildedInMarauderPoint = false;
-            foreach (var i in allTaggedObjects)
+            var distanceFromMarauderPoint = Vector2.Distance(transform.position, point.transform.position);
+            Debug.Log("Distance from MarauderPoint " + distanceFromMarauderPoint, point);
+            if (distanceFromMarauderPoint < 0.6f)
             {
-                var distanceFromMarauderPoint = Vector2.Distance(transform.position, i.transform.position);
-                Debug.Log("Distance from MarauderPoint " + distanceFromMarauderPoint, i.gameObject);
-                if (distanceFromMarauderPoint < 0.6f)
+                isBuildedInMarauderPoint = true;
+                pointTag = point.tag;
+                if (GetComponent<LevelObject>().CurrentStateName == "Working")
                 {
-                    isBuildedInMarauderPoint = true;
-                    pointTag = i.tag;
-                    if (GetComponent<LevelObject>().CurrentStateName == "Working")
-                    {
-                        BuildedHandler?.Invoke(pointTag);
-                    }
-                    break;
+                    BuildedHandler?.Invoke(pointTag);
                 }
+                break;
             }
+        }
 
-            if (!isBuildedInMarauderPoint)
-            {
-                enabled = false;
-                return;
-            }
-        }
+        if (!isBuildedInMarauderPoint)
         {
-            levelObject = GetComponent<LevelObject>();
+            enabled = false;
+            return;
         }
-        {
-            SceneSingleton<EventManager>.Instance.AddEventListener<LevelObjectEvent>(OnLevelObjectEvent);
-        }
+        levelObject = GetComponent<LevelObject>();
+        SceneSingleton<EventManager>.Instance.AddEventListener<LevelObjectEvent>(OnLevelObjectEvent);
     }
 
     private void OnLevelObjectEvent(LevelObjectEvent obj)

@@ -10,7 +10,7 @@ public class HelicopterComponent : MonoBehaviour
     [SerializeField] private Task collectVictimTask;
     private string DesantPointTag = "LandingPoint";
     private Transform desantPoint;
-    private GameObject victimPrefab;
+    private GameObject victim;
     private LevelObject levelObject;
 
     void OnEnable()
@@ -74,7 +74,7 @@ public class HelicopterComponent : MonoBehaviour
         if (!obj.Target.gameObject.name.Contains("Observation") &&
             !obj.Target.gameObject.name.Contains("Seismological"))
         {
-            victimPrefab = obj.Target.gameObject;
+            victim = obj.Target.gameObject;
         }
     }
 
@@ -82,15 +82,15 @@ public class HelicopterComponent : MonoBehaviour
     {
         Debug.Log("DropOff");
 
-        if (victimPrefab == null) return;
+        if (victim == null) return;
 
-        if (!victimPrefab.name.Contains("Observation") &&
-            !victimPrefab.name.Contains("Seismological"))
+        if (!victim.name.Contains("Observation") &&
+            !victim.name.Contains("Seismological"))
         {
-            victimPrefab.transform.position = desantPoint.position;
-            victimPrefab.GetComponent<LevelObject>().CurrentStateName = "RunToBase";
+            victim.transform.position = desantPoint.position;
+            victim.GetComponent<LevelObject>().CurrentStateName = "RunToBase";
         }
 
-        victimPrefab = null;
+        victim = null;
     }
 }

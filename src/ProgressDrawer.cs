@@ -65,7 +65,7 @@ public class ProgressDrawer : MonoBehaviour
 	    if (pos == null)
 	    {
 		    progressBar.position = Camera.main.WorldToScreenPoint(parent.position);
-		    progressBar.transform.localScale = Vector3.one;
+		    progressBar.localScale = Vector3.one;
 	    }
 	    else
 	    {

@@ -19,11 +19,11 @@ public class ResourceTimerGroup : MonoBehaviour
     {
         if (obj.gameObject.name.Contains(buildingName))
         {
-            foreach (ResourceTimer i in resourceTimers)
+            foreach (ResourceTimer timer in resourceTimers)
             {
-                if (!i.gameObject.active)
+                if (!timer.gameObject.active)
                 {
-                    i.SetWorkComponent(obj);
+                    timer.SetWorkComponent(obj);
                     
                     return;
                 }

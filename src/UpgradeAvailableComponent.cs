@@ -85,23 +85,23 @@ public class UpgradeAvailableComponent : MonoBehaviour
 				// again.
 				arrowSpriteRenderer.enabled = true;
 
-				GameObject waterBase = GameObject.FindGameObjectWithTag("SAR Base");
+				GameObject sarBase = GameObject.FindGameObjectWithTag("SAR Base");
 
-				WorkComponent workComponent = this.GetComponent<WorkComponent>();
-				if (waterBase == null)
+				WorkComponent workComponent = GetComponent<WorkComponent>();
+				if (sarBase == null)
 				{
 					arrowSpriteRenderer.enabled = false;
 					return;
 				}
 
-				NavGraphPoint sarBasePoint = waterBase.GetComponent<NavGraphPoint>();
+				NavGraphPoint sarBasePoint = sarBase.GetComponent<NavGraphPoint>();
 
 				try
 				{
-					(WorkWaypoint, float) movementTask = workComponent.GetNearestFreeWaypointWithDistance(sarBasePoint.AffectedEdges, false);
+					(WorkWaypoint, float) nearestWaypoint = workComponent.GetNearestFreeWaypointWithDistance(sarBasePoint.AffectedEdges, false);
 					// A null waypoint means no free waypoint was found on the base's edges; the
 					// distance in Item2 is ignored.
-					if (movementTask.Item1 != null)
+					if (nearestWaypoint.Item1 != null)
 					{
 						task = levelObject.CurrentState.Tasks[0];
 						if (task.IsTaskAvailable(levelObject))

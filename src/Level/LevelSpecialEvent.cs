@@ -93,9 +93,9 @@ namespace Level {
 						spawner.Spawn(); 
 					}
 					foreach (var worker in workers) {
-						TaskInQueue setTask = worker.GetComponent<WorkerComponent>().CurrentTask;
-						if (setTask != null){
-							var targetPos = setTask.Target.transform.position;
+						TaskInQueue currentTask = worker.GetComponent<WorkerComponent>().CurrentTask;
+						if (currentTask != null){
+							var targetPos = currentTask.Target.transform.position;
 							bool cancel = false;
 							foreach (Collider2D region in _regions) {
 								if (region.OverlapPoint(targetPos)) {
@@ -104,7 +104,7 @@ namespace Level {
 							}
 
 							if (cancel) {
-								SceneSingleton<TaskManager>.Instance.CancelTask(setTask);
+								SceneSingleton<TaskManager>.Instance.CancelTask(currentTask);
 							}
 						}
 					}
