@@ -51,7 +51,7 @@ namespace Level
             }
             else
             {
-                StartCoroutine(Startlevel());
+                StartCoroutine(StartLevel());
             }
         }
 
@@ -80,12 +80,12 @@ namespace Level
                 return;
             }
             
-            // _canStart and Started are always set together, both here and in Startlevel.
+            // _canStart and Started are always set together, both here and in StartLevel.
             _canStart = true;
             Started = true;
         }
 
-        private IEnumerator Startlevel()
+        private IEnumerator StartLevel()
         {
             yield return new WaitForSeconds(1);
             _canStart = true;

@@ -229,11 +229,11 @@ namespace Level.ContextMenu
             {
                 if (contextMenuButton.tasks.Contains(task))
                 {
-                    var nsprite = new List<Sprite>();
-                    nsprite.Add(contextMenuButton.hover);
-                    nsprite.Add(contextMenuButton.normal);
-                    nsprite.Add(contextMenuButton.pressed);
-                    return nsprite;
+                    var sprites = new List<Sprite>();
+                    sprites.Add(contextMenuButton.hover);
+                    sprites.Add(contextMenuButton.normal);
+                    sprites.Add(contextMenuButton.pressed);
+                    return sprites;
                 }
             }
 

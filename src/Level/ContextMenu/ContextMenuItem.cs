@@ -61,15 +61,14 @@ namespace Level.ContextMenu
             _levelObject = levelObject;
             _task = task;
             _text.text = string.Empty;
-            var sprite = SceneSingleton<ContextMenu>.Instance.GetSpriteForTask(task);
-            var spriteState = new SpriteState();
-            spriteState = _button.spriteState;
+            var sprites = SceneSingleton<ContextMenu>.Instance.GetSpriteForTask(task);
+            var spriteState = _button.spriteState;
             _button.transition = Selectable.Transition.SpriteSwap;
-            spriteState.highlightedSprite = sprite[0];
-            spriteState.pressedSprite = sprite[2];
-            spriteState.selectedSprite = sprite[1];
+            spriteState.highlightedSprite = sprites[0];
+            spriteState.pressedSprite = sprites[2];
+            spriteState.selectedSprite = sprites[1];
             _button.spriteState = spriteState;
-            _button.image.sprite = sprite[1];
+            _button.image.sprite = sprites[1];
         }
 
         public void OnPointerClick(PointerEventData eventData)

@@ -76,7 +76,7 @@ namespace Level.Dialogs
             if (SceneSingleton<Belmera.Game.Level.Level>.Instance == null) return;
             foreach (Dialog dialog in SceneSingleton<Belmera.Game.Level.Level>.Instance.LevelConfig.Dialogs)
             {
-                if (((object)levelConditionEvent.Target) == dialog && !_showedDialogs.Contains(dialog) &&
+                if (levelConditionEvent.Target == dialog && !_showedDialogs.Contains(dialog) &&
                     !_dialogsQueue.Contains(dialog))
                 {
                     if (SceneSingleton<Belmera.Game.Level.Level>.Instance.LevelConfig.Dialogs.ToList().IndexOf(dialog) == 0)
@@ -108,8 +108,7 @@ namespace Level.Dialogs
             foreach (var dialogImage in _dialogImages)
             {
                 dialogImage.GetComponent<SiblingIndex>().DownIndex();
-                var animator = dialogImage.GetComponent<Animator>();
-                animator.Play(HIDE);
+                dialogImage.GetComponent<Animator>().Play(HIDE);
             }
 
             if (dialog.Position != Position.Default) _currentImage = ((int)dialog.Position - 1);
@@ -153,8 +152,7 @@ namespace Level.Dialogs
             foreach (var dialogImage in _dialogImages)
             {
                 dialogImage.GetComponent<SiblingIndex>().DownIndex();
-                var animator = dialogImage.GetComponent<Animator>();
-                animator.Play(HIDE);
+                dialogImage.GetComponent<Animator>().Play(HIDE);
             }
 
             SceneSingleton<BlackRect>.Instance.Hide();

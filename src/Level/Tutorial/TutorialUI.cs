@@ -39,7 +39,7 @@ namespace Level.Tutorial
         private Dictionary<LevelObject, int> _arrowsByObjects;
         private ITriggerHandler _triggerHandler;
         private List<LevelCondition> _tutorials;
-        private Tutorial currentTutorial;
+        private Tutorial _pendingTutorial;
 
         public Task[] RestrictedTasks => _restrictedTasks;
         public Task[] ProhibitedTasks => _prohibitedTasks;
@@ -315,7 +315,7 @@ namespace Level.Tutorial
 
                 if (levelConditionEvent.Target.CurrentCount >= ((Tutorial) levelCondition).NeededCount || levelConditionEvent.Target.CurrentCount == 0)
                 {
-                    currentTutorial = (Tutorial) levelCondition;
+                    _pendingTutorial = (Tutorial) levelCondition;
                     isStartTutorial = true;
                     StartCoroutine(ShowTutorialWindow((Tutorial) levelCondition));
                 }
@@ -370,9 +370,8 @@ namespace Level.Tutorial
 
             foreach (RectTransform arrow in _arrows)
             {
-                Component comp = arrow;
-                comp.transform.eulerAngles = Vector3.zero;
-                comp.gameObject.SetActive(false);
+                arrow.eulerAngles = Vector3.zero;
+                arrow.gameObject.SetActive(false);
             }
             isOpen = false;
         }
@@ -405,7 +404,7 @@ namespace Level.Tutorial
         public void Show()
         {
             Time.timeScale = 1f;
-            ShowTutorial(currentTutorial);
+            ShowTutorial(_pendingTutorial);
         }
         private void ShowTutorial(Tutorial tutorial)
         {
@@ -433,20 +432,20 @@ namespace Level.Tutorial
             }
             if (tutorial.TagCollection.Contains("SARDogBase".Yield().ToArray()))
             {
-                InitArrowsPositions(tutorial.TagCollection, Vector3.up / 2f, Quaternion.Euler(0f, 0f, 0f));
+                InitArrowsPositions(tutorial.TagCollection, Vector3.up / 2f, Quaternion.identity);
             }
             else if (tutorial.TagCollection.Contains("Workshop1".Yield().ToArray()) || tutorial.TagCollection.Contains("KitchenResource".Yield().ToArray()))
             {
-                InitArrowsPositions(tutorial.TagCollection, Vector3.up / 2f, Quaternion.Euler(0f, 0f, 0f));
+                InitArrowsPositions(tutorial.TagCollection, Vector3.up / 2f, Quaternion.identity);
                 ResourceMarket.SaveResource(ResourceMarket.GetResourceInGame("MRE"), 40);
             }
             else if (tutorial.TagCollection.Contains("Goals".Yield().ToArray()))
             {
-                InitArrowsPositionsUI<LevelGoalsContainer>(Vector3.up * 150f, Quaternion.Euler(0f, 0f, 0f));
+                InitArrowsPositionsUI<LevelGoalsContainer>(Vector3.up * 150f, Quaternion.identity);
             }
             else if (tutorial.TagCollection.Contains("Workshop".Yield().ToArray()) || tutorial.TagCollection.Contains("DestroyWorkshop".Yield().ToArray()) || tutorial.TagCollection.Contains("StartConvertWorkshop".Yield().ToArray()))
             {
-                InitArrowsPositionsContextMenu(Vector3.up * 100f, Quaternion.Euler(0f, 0f, 0f));
+                InitArrowsPositionsContextMenu(Vector3.up * 100f, Quaternion.identity);
             }
             else if (tutorial.TagCollection.Contains("BuildKitchen".Yield().ToArray()) || tutorial.TagCollection.Contains("BuildSeparator".Yield().ToArray()) || tutorial.TagCollection.Contains("BuildHQ".Yield().ToArray()))
             {
@@ -497,16 +496,16 @@ namespace Level.Tutorial
                 Belmera.Game.Level.Level.Instance.GetLevelObjectsByTags(tutorial.TagCollection, ref _levelObjects);
                 FindObjectOfType<ContextMenu.ContextMenu>().ShowContextMenu(_levelObjects[0]);
                 ResourceMarket.SaveResource(debrisResource, debrisResourceCount);
-                InitArrowsPositionsContextMenu(Vector3.up * 100f, Quaternion.Euler(0f, 0f, 0f));
+                InitArrowsPositionsContextMenu(Vector3.up * 100f, Quaternion.identity);
             }
             else if (tutorial.TagCollection.Contains("ConstructionSite2".Yield().ToArray()))
             {
-                InitArrowsPositions(tutorial.TagCollection, Vector3.up / 2f, Quaternion.Euler(0f, 0f, 0f));
+                InitArrowsPositions(tutorial.TagCollection, Vector3.up / 2f, Quaternion.identity);
                 ResourceMarket.SaveResource(ResourceMarket.GetResourceInGame("Debris"), 50);
             }
             else if (tutorial.TagCollection.Contains("ConstructionSite3".Yield().ToArray()))
             {
-                InitArrowsPositions(tutorial.TagCollection, Vector3.up / 2f, Quaternion.Euler(0f, 0f, 0f));
+                InitArrowsPositions(tutorial.TagCollection, Vector3.up / 2f, Quaternion.identity);
                 ResourceMarket.SaveResource(ResourceMarket.GetResourceInGame("Debris"), 30);
                 ResourceMarket.SaveResource(ResourceMarket.GetResourceInGame("MRE"), 30);
             }
@@ -518,19 +517,19 @@ namespace Level.Tutorial
             else if (tutorial.TagCollection.Contains("FallingTrain".Yield().ToArray()))
             {
                 isOpen = true;
-                InitArrowsPositions(tutorial.TagCollection, Vector3.up / 2f + Vector3.right, Quaternion.Euler(0f, 0f, 0f));
+                InitArrowsPositions(tutorial.TagCollection, Vector3.up / 2f + Vector3.right, Quaternion.identity);
             }
             else if (tutorial.TagCollection.Contains("WaterTank".Yield().ToArray()))
             {
-                InitArrowsPositions(tutorial.TagCollection, Vector3.up, Quaternion.Euler(0f, 0f, 0f));
+                InitArrowsPositions(tutorial.TagCollection, Vector3.up, Quaternion.identity);
             }
             else if (tutorial.TagCollection.Contains("Harbour".Yield().ToArray()))
             {
-                InitArrowsPositions(tutorial.TagCollection, 1.5f * Vector3.up, Quaternion.Euler(0f, 0f, 0f));
+                InitArrowsPositions(tutorial.TagCollection, 1.5f * Vector3.up, Quaternion.identity);
             }
             else if (tutorial.TagCollection.Contains("VictimDrown".Yield().ToArray()))
             {
-                InitArrowsPositions(tutorial.TagCollection, Vector3.up, Quaternion.Euler(0f, 0f, 0f));
+                InitArrowsPositions(tutorial.TagCollection, Vector3.up, Quaternion.identity);
             }
             else if (tutorial.TagCollection.Contains("OnlyText".Yield().ToArray()))
             {
@@ -538,7 +537,7 @@ namespace Level.Tutorial
             }
             else if (!tutorial.TagCollection.Contains("Empty".Yield().ToArray()))
             {
-                InitArrowsPositions(tutorial.TagCollection, Vector3.up / 2f, Quaternion.Euler(0f, 0f, 0f));
+                InitArrowsPositions(tutorial.TagCollection, Vector3.up / 2f, Quaternion.identity);
             }
 
             int index = -1;
@@ -648,10 +647,9 @@ namespace Level.Tutorial
             EventManager.Instance?.RemoveEventListener<TaskInQueueEvent>(OnTaskManagerEvent);
             EventManager.Instance?.RemoveEventListener<TaskInQueueEvent>(OnTaskCompleteEvent);
             Options.TutorialChangeHandler -= OnTutorialChange;
-            foreach (Tutorial levelCondition in _tutorials)
+            foreach (Tutorial tutorial in _tutorials)
             {
-                ((Tutorial) levelCondition)
-                    .StopListen();
+                tutorial.StopListen();
             }
         }
     }
