@@ -88,8 +88,8 @@ public class LevelButton : LevelCheck, IPointerEnterHandler, IPointerExitHandler
 
     protected override void OnLevelUnlock(LevelUnlockEvent levelUnlockEvent = null)
     {
-        char lastElelmentInNameSymbol = _levelScene.IndexOf(" ") != -1 ? ' ' : '_';
-        string buttonNum = _levelScene.Remove(0, _levelScene.LastIndexOf(lastElelmentInNameSymbol) + 1);
+        char separator = _levelScene.IndexOf(" ") != -1 ? ' ' : '_';
+        string buttonNum = _levelScene.Remove(0, _levelScene.LastIndexOf(separator) + 1);
         GetComponentInChildren<TextMeshProUGUI>().SetText(buttonNum);
 
         if (!isActiveAndEnabled)

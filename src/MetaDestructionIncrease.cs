@@ -7,20 +7,20 @@ public class MetaDestructionIncrease : MonoBehaviour
 {
     private void Start()
     {
-        int dozer = ResourceMarket.GetPersistentResource("MetaSign");
+        int signLevel = ResourceMarket.GetPersistentResource("MetaSign");
         var works = GetComponent<WorkComponent>().GetResourcesForWorker("Destroy");
-        foreach (var workers in works.ToList())
+        foreach (var resource in works.ToList())
         {
-            switch (dozer)
+            switch (signLevel)
             {
                 case 1:
-                    workers.Count = Mathf.Ceil(workers.Count * 1.2f);
+                    resource.Count = Mathf.Ceil(resource.Count * 1.2f);
                     break;
                 case 2:
-                    workers.Count = Mathf.Ceil(workers.Count * 1.35f);
+                    resource.Count = Mathf.Ceil(resource.Count * 1.35f);
                     break;
                 case 3:
-                    workers.Count = Mathf.Ceil(workers.Count * 1.5f);
+                    resource.Count = Mathf.Ceil(resource.Count * 1.5f);
                     break;
             }
         }

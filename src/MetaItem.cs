@@ -8,8 +8,8 @@ public class MetaItem : MonoBehaviour
     public MetaItemType type1;
     public MetaItemType type2;
     
-    private Image _spriteRenderer;
-    private int _resC;
+    private Image _image;
+    private int _upgradeLevel;
     [SerializeField] private Sprite[] _sprites;
    [SerializeField] private Sprite[] _outlineSprites;
     [SerializeField] private Sprite _state0;
@@ -25,11 +25,11 @@ public class MetaItem : MonoBehaviour
 
     private void OnEnable()
     {
-        _spriteRenderer = GetComponent<Image>();
-        _resC = ResourceMarket.GetPersistentResource(MetaShop.ResNames[(int) type / 3]);
-        _spriteRenderer.sprite = _resC > 0 ? _sprites[_resC - 1] : _state0;
+        _image = GetComponent<Image>();
+        _upgradeLevel = ResourceMarket.GetPersistentResource(MetaShop.ResNames[(int) type / 3]);
+        _image.sprite = _upgradeLevel > 0 ? _sprites[_upgradeLevel - 1] : _state0;
         var spriteState = _button.spriteState;
-        spriteState.highlightedSprite = _resC > 0 ? _outlineSprites[_resC - 1] : _state0outline;
+        spriteState.highlightedSprite = _upgradeLevel > 0 ? _outlineSprites[_upgradeLevel - 1] : _state0outline;
         _button.spriteState = spriteState;
     }
 
@@ -37,7 +37,7 @@ public class MetaItem : MonoBehaviour
     {
         if (tutor)
             tutor.Step2();
-        switch (_resC)
+        switch (_upgradeLevel)
         {
             case 0:
                 MetaShop.Instance.CurrentType = type;
@@ -56,20 +56,20 @@ public class MetaItem : MonoBehaviour
 
     public void ShowActiveSprite()
     {
-        _resC = ResourceMarket.GetPersistentResource(MetaShop.ResNames[(int) type / 3]);
-        if (_resC == 0)
+        _upgradeLevel = ResourceMarket.GetPersistentResource(MetaShop.ResNames[(int) type / 3]);
+        if (_upgradeLevel == 0)
         {
-            _spriteRenderer.sprite = _state0;
+            _image.sprite = _state0;
             var spriteState = _button.spriteState;
             spriteState.highlightedSprite = _state0outline;
             _button.spriteState = spriteState;
         }
 
-        if (_resC > 0)
+        if (_upgradeLevel > 0)
         {
-            _spriteRenderer.sprite = _resC > 2 ? _sprites[2] : _sprites[_resC - 1];
+            _image.sprite = _upgradeLevel > 2 ? _sprites[2] : _sprites[_upgradeLevel - 1];
             var spriteState = _button.spriteState;
-            spriteState.highlightedSprite = _resC > 2 ? _outlineSprites[2] : _outlineSprites[_resC - 1];
+            spriteState.highlightedSprite = _upgradeLevel > 2 ? _outlineSprites[2] : _outlineSprites[_upgradeLevel - 1];
             _button.spriteState = spriteState;
         }
     }

@@ -9,21 +9,21 @@ public class MetaProductionIncrease_Dozer : MonoBehaviour
     {
         int dozer = ResourceMarket.GetPersistentResource("MetaDozer");
         var works = GetComponent<WorkComponent>().GetResourcesForWorker("Work 2");
-        foreach (var workers in works.ToList())
+        foreach (var resource in works.ToList())
         {
             switch (dozer)
             {
                 case 1:
-                    workers.Count = 15;
+                    resource.Count = 15;
                     break;
                 case 2:
-                    workers.Count = 20;
+                    resource.Count = 20;
                     break;
                 case 3:
-                    workers.Count = 25;
+                    resource.Count = 25;
                     break;
                 default:
-                    workers.Count = 10;
+                    resource.Count = 10;
                     break;
             }
         }

@@ -26,8 +26,7 @@ public class ResourceMarket : MonoBehaviour
     
     public static bool HavePersistentResource(string resourceName, int value = 1)
     {
-        int resourceValue = GetPersistentResource(resourceName); 
-        return resourceValue >= value;
+        return GetPersistentResource(resourceName) >= value;
     }
 
     public static int GetPersistentResource(Resource resource)
@@ -50,9 +49,9 @@ public class ResourceMarket : MonoBehaviour
         return resourceValue;
     }
 
-    public static int GetPersistentResource(string resourceNane)
+    public static int GetPersistentResource(string resourceName)
     {
-        return (int) SceneSingleton<ProfileManager>.Instance.GetActiveProfile<EmergencyCrewPlayerProfile>().GetPersistentResourceCount(resourceNane);
+        return (int) SceneSingleton<ProfileManager>.Instance.GetActiveProfile<EmergencyCrewPlayerProfile>().GetPersistentResourceCount(resourceName);
     }
     
     public static int GetResourceInGame(Resource resource)
@@ -70,7 +69,7 @@ public class ResourceMarket : MonoBehaviour
         {
             return null;
         }
-        return SceneSingleton<Belmera.Game.Level.Level>.Instance.OnLevelResources.First(x => ((ResourceValue)x).Resource.name == resourceName).Resource;
+        return SceneSingleton<Belmera.Game.Level.Level>.Instance.OnLevelResources.First(x => x.Resource.name == resourceName).Resource;
     }
 
     public static void SavePersistentResource(string resourceName, int value)

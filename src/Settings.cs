@@ -86,12 +86,12 @@ public class Settings : MonoBehaviour
             }
         }
         
-        var who = FindObjectOfType<RightButtonSettings>().Settings;
-        var sv = FindObjectOfType<BottomButtonSettings>().Settings;
+        var rightSettings = FindObjectOfType<RightButtonSettings>().Settings;
+        var bottomSettings = FindObjectOfType<BottomButtonSettings>().Settings;
         var achievements = FindObjectOfType<ButtonAchievements>().Achievements;
         
-        who?.SetActive(!AchievementIsOn);
-        sv?.SetActive(AchievementIsOn);
+        rightSettings?.SetActive(!AchievementIsOn);
+        bottomSettings?.SetActive(AchievementIsOn);
         achievements?.SetActive(AchievementIsOn);
     }
 

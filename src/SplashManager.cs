@@ -65,8 +65,8 @@ public class SplashManager : MonoBehaviour
         _splashes = new Queue<SplashImage>();
         var streamingAssetsInfo = new DirectoryInfo(Application.streamingAssetsPath);
         logoPath = Path.Combine(streamingAssetsInfo.Parent.Parent.ToString(), "logo");
-        var reader = File.ReadAllLines(Path.Combine(logoPath, "config.csv"));
-        foreach (var lineConfig in reader)
+        var lines = File.ReadAllLines(Path.Combine(logoPath, "config.csv"));
+        foreach (var lineConfig in lines)
         {
             if (string.IsNullOrWhiteSpace(lineConfig) || lineConfig[0] == '#')
             {
@@ -75,13 +75,13 @@ public class SplashManager : MonoBehaviour
 
             var splashSettings = lineConfig.Split(';');
 
-            SplashImage sI = new SplashImage()
+            SplashImage splash = new SplashImage()
             {
                 ImageName = splashSettings[0],
                 Duration = float.Parse(splashSettings[1], CultureInfo.InvariantCulture),
                 Stretch = bool.Parse(splashSettings[2])
             };
-            _splashes.Enqueue(sI);
+            _splashes.Enqueue(splash);
         }
         _splashCoroutine = StartCoroutine(LoadSplashes(_splashes));
     }
@@ -92,8 +92,8 @@ public class SplashManager : MonoBehaviour
         {
             using var localFile = new WWW("file://" + Path.Combine(logoPath, splash.ImageName));
             yield return localFile;
-            var value = localFile.texture;
-            splash.Image = Sprite.Create(value as Texture2D,new Rect(0, 0, value.width, value.height), Vector2.zero);
+            var texture = localFile.texture;
+            splash.Image = Sprite.Create(texture,new Rect(0, 0, texture.width, texture.height), Vector2.zero);
         }
 
         _splashCoroutine = StartCoroutine(ShowNextSplash());
@@ -123,10 +123,10 @@ public class SplashManager : MonoBehaviour
     {
         while (_splashes.Count > 0)
         {
-            SplashImage sI = _splashes.Dequeue();
+            SplashImage splash = _splashes.Dequeue();
 
-            _logo.sprite = sI.Image;
-            if (sI.Stretch)
+            _logo.sprite = splash.Image;
+            if (splash.Stretch)
             {
                 _logo.rectTransform.SetSizeWithCurrentAnchors(RectTransform.Axis.Horizontal, (transform as RectTransform).rect.width);
                 _logo.rectTransform.SetSizeWithCurrentAnchors(RectTransform.Axis.Vertical, (transform as RectTransform).rect.height);
@@ -139,7 +139,7 @@ public class SplashManager : MonoBehaviour
             _logo.color = Color.white;
 
             _logo.DOFade(1, 0.5f);
-            yield return new WaitForSeconds(sI.Duration);
+            yield return new WaitForSeconds(splash.Duration);
 
             _logo.DOFade(0, 0.5f);
 

@@ -61,18 +61,18 @@ public class Window : MonoBehaviour
     {
         _animationComplete = false;
         _window.SetActive(true);
-        Sequence SCALE_SEQ = DOTween.Sequence(); 
+        Sequence scaleSequence = DOTween.Sequence(); 
         _window.transform.localScale = Vector3.zero;
-        SCALE_SEQ.Append(_window.transform.DOScale(1.0f, 0.1f));
-        SCALE_SEQ.AppendCallback((() => { _animationComplete = true; }));
-        SCALE_SEQ.Play();
+        scaleSequence.Append(_window.transform.DOScale(1.0f, 0.1f));
+        scaleSequence.AppendCallback((() => { _animationComplete = true; }));
+        scaleSequence.Play();
     }
     
     private void AnimatedHide(bool nextFromStack)
     {
-        Sequence SCALE_SEQ = DOTween.Sequence();
-        SCALE_SEQ.Append(_window.transform.DOScale(0.0f, 0.1f));
-        SCALE_SEQ.AppendCallback((() =>
+        Sequence scaleSequence = DOTween.Sequence();
+        scaleSequence.Append(_window.transform.DOScale(0.0f, 0.1f));
+        scaleSequence.AppendCallback((() =>
         {
             _window.SetActive(false);
             if (!nextFromStack)
@@ -82,7 +82,7 @@ public class Window : MonoBehaviour
             CurrentWindow = _windowsStack.Pop();
             CurrentWindow.AnimatedShow();
         }));
-        SCALE_SEQ.Play();
+        scaleSequence.Play();
     }
 
     void Update()

@@ -422,11 +422,11 @@ namespace Profile
 		/// </summary>
 		public override float GetPersistentResourceCount(string resourceName)
 		{
-			foreach (PeristentResource perisitentResource in _peristentResources)
+			foreach (PeristentResource persistentResource in _peristentResources)
 			{
-				if (perisitentResource.Name == resourceName)
+				if (persistentResource.Name == resourceName)
 				{
-					return perisitentResource.Count;
+					return persistentResource.Count;
 				}
 			}
 			return 0;
@@ -446,13 +446,13 @@ namespace Profile
 		public override void SavePersistentResourceCount(string resourceName, float resourceCount)
 		{
 			bool found = false;
-			foreach (PeristentResource perisitentResource in _peristentResources)
+			foreach (PeristentResource persistentResource in _peristentResources)
 			{
-				if (perisitentResource.Name != resourceName)
+				if (persistentResource.Name != resourceName)
 				{
 					continue;
 				}
-				perisitentResource.Count = resourceCount;
+				persistentResource.Count = resourceCount;
 				found = true;
 				break;
 			}
