@@ -9,7 +9,6 @@ namespace Program.Tests
 {
     public class BootTests
     {
-        // J01
         [Fact]
         public void SplashShowsEachLogoAndAClickSkipsToTheNext()
         {
@@ -36,7 +35,6 @@ namespace Program.Tests
             CultureInfo.CurrentCulture = culture;
         }
 
-        // J02
         [Fact]
         public void ScreenCheckLocksTheProfilesFolderAppliesTheWindowAndOpensTheMenu()
         {
@@ -60,7 +58,7 @@ namespace Program.Tests
             Assert.NotNull(Game.Find("RendererCameraPool"));
         }
 
-        // J02: a second copy of the game finds the lock taken and quits.
+        // A second copy of the game finds the lock taken and quits.
         [Fact]
         public void ScreenCheckQuitsWhenTheLockIsTaken()
         {

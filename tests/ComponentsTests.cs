@@ -82,7 +82,7 @@ namespace Program.Tests
         private static bool Playing(GameObject go, string animation) => go.GetComponentInChildren<Animator>().GetCurrentAnimatorStateInfo(0).IsName(animation);
 
         [Fact]
-        public void MarauderRobsAWorkingShopUntilArrested() // J22
+        public void MarauderRobsAWorkingShopUntilArrested()
         {
             Task arrest = null;
             OpenLevel(() =>
@@ -142,7 +142,7 @@ namespace Program.Tests
         }
 
         [Fact]
-        public void AnimalStopsProductionAtItsPointOnly() // J23
+        public void AnimalStopsProductionAtItsPointOnly()
         {
             var stolen = new List<TutorialStealEventType>();
             OpenLevel(() =>
@@ -188,7 +188,7 @@ namespace Program.Tests
         }
 
         [Fact]
-        public void HazardsStrikeAndZonesHideOrWetHeroes() // J24
+        public void HazardsStrikeAndZonesHideOrWetHeroes()
         {
             OpenLevel(() =>
             {
@@ -267,7 +267,7 @@ namespace Program.Tests
         }
 
         [Fact]
-        public void HelicopterFliesTheVictimOutAndAirdropsFood() // J25
+        public void HelicopterFliesTheVictimOutAndAirdropsFood()
         {
             OpenLevel(() =>
             {
@@ -307,7 +307,7 @@ namespace Program.Tests
         }
 
         [Fact]
-        public void MetaUpgradesRaiseRewards() // J26
+        public void MetaUpgradesRaiseRewards()
         {
             Game.Start();
             foreach (var (upgrade, level) in new[] { ("MetaSign", 2), ("MetaDozer", 3), ("MetaShip", 1), ("MetaTruck", 3) })
@@ -356,7 +356,7 @@ namespace Program.Tests
         }
 
         [Fact]
-        public void ObjectHelpersSwitchCancelAndArrangeObjects() // J29
+        public void ObjectHelpersSwitchCancelAndArrangeObjects()
         {
             string texts = File.ReadAllText(Path.Combine(AppContext.BaseDirectory, "Program_Data", "StreamingAssets", "localization.txt"));
             Game.Start(("Program_Data/StreamingAssets/localization.txt", texts + "\ntwo_lines=Fire\\nWater\n"));
@@ -411,7 +411,7 @@ namespace Program.Tests
         }
 
         [Fact]
-        public void RenderedUnitsShowTheirModelsThroughFreeCameras() // J30
+        public void RenderedUnitsShowTheirModelsThroughFreeCameras()
         {
             OpenLevel(() =>
             {
@@ -463,7 +463,7 @@ namespace Program.Tests
         }
 
         [Fact]
-        public void TweenSamplesAnimateAndTheButtonGreets() // J31
+        public void TweenSamplesAnimateAndTheButtonGreets()
         {
             Engine.RegisterScene("Tween samples", () =>
             {

@@ -106,7 +106,7 @@ namespace Program.Tests
         }
 
         [Fact]
-        public void LevelStartsWithBriefingAndGoals() // J13
+        public void LevelStartsWithBriefingAndGoals()
         {
             Game.Start();
             Game.Open("Level 1");
@@ -132,7 +132,7 @@ namespace Program.Tests
         }
 
         [Fact]
-        public void DialogsPauseTheLevelUntilContinued() // J14
+        public void DialogsPauseTheLevelUntilContinued()
         {
             // Two more dialogs on the coins of the fire: three are queued at once.
             Play(readDialog: false, extra: () =>
@@ -165,7 +165,7 @@ namespace Program.Tests
         }
 
         [Fact]
-        public void ClickQueuesTheOnlyTaskOrOffersAMenu() // J15
+        public void ClickQueuesTheOnlyTaskOrOffersAMenu()
         {
             Play();
             Game.Do("click Fire");
@@ -191,7 +191,7 @@ namespace Program.Tests
         }
 
         [Fact]
-        public void RefusedTasksSayWhy() // J16
+        public void RefusedTasksSayWhy()
         {
             Play();
             var refused = new List<string>();
@@ -241,7 +241,7 @@ namespace Program.Tests
         }
 
         [Fact]
-        public void WorkersBringTheWorkBackToBase() // J17
+        public void WorkersBringTheWorkBackToBase()
         {
             Play();
             Assert.True(Game.Shown("Free rescuer 1") && Game.Shown("Free rescuer 2"));
@@ -268,7 +268,7 @@ namespace Program.Tests
         }
 
         [Fact]
-        public void AllGoalsWinTheLevelWithStars() // J18
+        public void AllGoalsWinTheLevelWithStars()
         {
             Play(extra: () => Scenes.Set(Scenes.Set(Scenes.Add<ParticlePlayerOnLevelEvent>("Sparks"), "_event", LevelEventType.Success),
                 "_fireworks", Scenes.Add<ParticleSystem>("Particles")));
@@ -295,7 +295,7 @@ namespace Program.Tests
         }
 
         [Fact]
-        public void LevelMenuPausesResumesAndRestarts() // J19
+        public void LevelMenuPausesResumesAndRestarts()
         {
             Play();
             Game.Do("click Menu", "wait 0.2");
@@ -329,7 +329,7 @@ namespace Program.Tests
         }
 
         [Fact]
-        public void BonusButtonCoolsDownThenSpeedsUpRescuers() // J20
+        public void BonusButtonCoolsDownThenSpeedsUpRescuers()
         {
             Boot();
             Game.Profile.SavePersistentResourceCount("MetaRescuer", 1);
@@ -398,7 +398,7 @@ namespace Program.Tests
         }
 
         [Fact]
-        public void TutorialLeadsToTheFireUntilItIsOut() // J21
+        public void TutorialLeadsToTheFireUntilItIsOut()
         {
             Play(tutorial: true, number: 13, extra: () =>
             {
@@ -448,7 +448,7 @@ namespace Program.Tests
         }
 
         [Fact]
-        public void ResourcesAreReadSavedAndConverted() // J27
+        public void ResourcesAreReadSavedAndConverted()
         {
             Resource coins = null;
             Play(extra: () =>
@@ -489,7 +489,7 @@ namespace Program.Tests
         }
 
         [Fact]
-        public void AchievementsAreCompletedOnceAndShown() // J28
+        public void AchievementsAreCompletedOnceAndShown()
         {
             var completed = new List<Achievements>();
             Action<Achievements> onComplete = completed.Add;

@@ -27,7 +27,6 @@ namespace Program.Tests
 
         private static string Picture(string name) => Game.Find<Image>(name).sprite.name;
 
-        // J09
         [Fact]
         public void MapShowsProgressAndADoubleClickPlays()
         {
@@ -60,7 +59,7 @@ namespace Program.Tests
             Assert.True(Game.Until(() => Game.Scene == "Level 2"));
         }
 
-        // J09: with cheats, "Unlock next level" completes the next level with 3 stars and the
+        // With cheats, "Unlock next level" completes the next level with 3 stars and the
         // checks follow (Next chapter after level 10 with 30 stars).
         [Fact]
         public void CheatUnlocksTheNextLevel()
@@ -77,7 +76,6 @@ namespace Program.Tests
             Assert.True(Game.Find<Button>("Next chapter").interactable);
         }
 
-        // J10
         [Fact]
         public void MapTutorialsShowOnce()
         {
@@ -101,7 +99,6 @@ namespace Program.Tests
             Assert.False(Game.Shown("Meta map tutorial window"));
         }
 
-        // J11
         [Fact]
         public void MetaShopTurnsStarsIntoUpgrades()
         {
@@ -152,7 +149,7 @@ namespace Program.Tests
 
         private static string Text(string key) => Belmera.Common.Localization.LocalizationManager.Instance.GetString(key);
 
-        // J12: composed as a map scene would hold it.
+        // Composed as a map scene would hold it.
         [Fact]
         public void UpgradableMetaObjectSpendsMoneyUpToLevel2()
         {

@@ -28,7 +28,7 @@ namespace Program.Tests
 
         private static bool Shown(GameObject go) => go.activeInHierarchy;
 
-        // J03: the copyright text, the achievements buttons and the link opened on quit (MainMenu.Quit).
+        // The copyright text, the achievements buttons and the link opened on quit (MainMenu.Quit).
         [Fact]
         public void SettingsFileShapesTheMenuAndQuitOpensTheLink()
         {
@@ -80,7 +80,6 @@ namespace Program.Tests
             Assert.Equal(achievements, Game.Shown("Achievements"));
         }
 
-        // J04
         [Fact]
         public void NewPlayerNamesTheFirstProfileAndOpensDifficulty()
         {
@@ -120,7 +119,6 @@ namespace Program.Tests
             Assert.Equal(2, Directory.GetFiles(Game.ProfilesPath, "profile_*.xml").Length);
         }
 
-        // J05
         [Fact]
         public void DifficultyShowsAndWritesTheGameMode()
         {
@@ -137,7 +135,6 @@ namespace Program.Tests
             Assert.False(Game.Find<Toggle>("Normal").isOn);
         }
 
-        // J06
         [Fact]
         public void OptionsChangeSaveDiscardAndConfirmTheTutorial()
         {
@@ -186,7 +183,7 @@ namespace Program.Tests
             Assert.Equal("cursor", Cursor.Texture.name);
         }
 
-        // J07: what the profile keeps comes back on the next start, changes made without a switch too;
+        // What the profile keeps comes back on the next start, changes made without a switch too;
         // it lives in the per-user folder.
         [Fact]
         public void ProfilesComeBackAfterARestart()
@@ -239,7 +236,7 @@ namespace Program.Tests
             Assert.True(Game.Until(() => Game.Scene == "Map"));
         }
 
-        // J08: a window scales in over the black rect, one opened over it hides it until closed,
+        // A window scales in over the black rect, one opened over it hides it until closed,
         // Escape closes the last.
         [Fact]
         public void WindowsStackAndEscapeCloses()
